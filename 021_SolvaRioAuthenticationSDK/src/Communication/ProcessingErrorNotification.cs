@@ -1,0 +1,7 @@
+namespace SolvaRio.Authentication.SDK.Communication
+{
+    public class ProcessingErrorNotification : INotification
+    {
+        public ProcessingError ProcessingError { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolvaRio.Authentication.SDK.Communication
+{
+    public class ProcessingStatusNotification : INotification
+    {
+        public ProcessingStatus ProcessingStatus { get; set; }
+    }
+}
