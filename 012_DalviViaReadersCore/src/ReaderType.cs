@@ -19,6 +19,59 @@ namespace DalviVia.Readers.Core
         M500,
         TT800,
         Regula,
-        DalviViaDemoReader
+        DalviViaDemoReader,
+
+        // Names other parts use for the values above: the page-reader host's "no reader", the
+        // Regula and E-Seek M500 plug-ins, and the Gemalto serial-number detection.
+        RT_NONE = None,
+        RegulaReader = Regula,
+        Eseek = M500,
+        UNDEFINED = Unknown,
+        AUTO = AutoSelectedGemalto,
+
+        // Gemalto page-reader models (by serial number) and SDK reader families (calibration).
+        PV40 = 15,
+        PV50C,
+        XPress15G,
+        Xpress15C,
+        PV60C,
+        UltraLite,
+        UNDEFINED_NEEDDETECT,
+        e_pr1_green,
+        e_pr1_blue,
+        e_prIR_ProxOnly,
+        e_prIR_Prog,
+        e_pr300Bundle_Blue,
+        e_pr300Bundle_Green,
+        e_pr_iii_green,
+        e_pr_ii_green,
+
+        // Other sources of scans.
+        Ocr,
+        Pm35,
+        Pr35,
+        Mr50,
+        Unreal,
+        Pr50,
+        Webcam,
+        ScanSave,
+        AdditionalHandMRZ,
+        FingerprintSignature,
+        SDCOM,
+        CANADA,
+        CANADA_BC,
+        CROSSMATCH,
+        SCAN_COMP,
+        ID_2,
+        Idtech,
+        Idtechl00,
+        IdtechX35,
+        Magtek3bins,
+        Leadtools,
+        Plustek,
+        PassportScanner,
+        MudraScanner,
+        SolvaRioMrz,
+        Samsung
     }
 }
