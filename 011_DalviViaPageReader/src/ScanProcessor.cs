@@ -396,7 +396,7 @@ namespace DalviVia.PageReader
             catch (Exception e)
             {
                 cannotRecognize = true;
-                SELVARIA.Shared.ErrorHandler.ErrorHelper.Instance.ProcessException(e);
+                SELVARIA.Shared.ErrorHelper.Instance.ProcessException(e);
             }
         }
 
@@ -430,7 +430,7 @@ namespace DalviVia.PageReader
             catch (OcrException) { }
             catch (Exception e)
             {
-                SELVARIA.Shared.ErrorHandler.ErrorHelper.Instance.ProcessException(e);
+                SELVARIA.Shared.ErrorHelper.Instance.ProcessException(e);
             }
             return false;
         }

@@ -8,7 +8,7 @@ using System.Xml;
 using System.Diagnostics;
 
 using READERDEMO;
-using SELVARIA.Shared.ErrorHandler;
+using SELVARIA.Shared;
 using DalviVia.Configuration.WizzForms;
 using DalviVia.PageReader;
 using Shared;

@@ -1333,7 +1333,7 @@ namespace WizzForms
             }
             catch (Exception ex)
             {
-                SELVARIA.Shared.ErrorHandler.ErrorHelper.Instance.ProcessException(ex);
+                SELVARIA.Shared.ErrorHelper.Instance.ProcessException(ex);
             }
         }
 

@@ -3,6 +3,7 @@ using DalviVia.Configuration;
 using DalviVia.Configuration.Materializers;
 using System;
 using System.Configuration;
+using SettingsBase = DalviVia.Configuration.SettingsBase;
 using System.Drawing.Printing;
 using System.IO;
 using System.IO.Ports;

@@ -1,0 +1,21 @@
+namespace SELVARIA.Shared
+{
+    /// <summary>
+    /// What a scan turned out to be. DialogResult marks a scan whose parse failed.
+    /// </summary>
+    public enum TypeScan
+    {
+        Unknown,
+        DriverLicense,
+        Passport,
+        CreditCard,
+        MRZ,
+        MMM,
+        Barcode2D,
+        PDF417,
+        DialogResult,
+
+        // The main program's name for a credit card.
+        CC = CreditCard
+    }
+}

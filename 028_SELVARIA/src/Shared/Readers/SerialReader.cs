@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using SELVARIA.Shared;
+
+namespace Shared
+{
+    /// <summary>
+    /// A magnetic-stripe reader or 2D barcode scanner on a serial port. The bytes of one swipe or
+    /// scan arrive in bursts; a scan is complete when the line has been quiet for QuietTime, and it
+    /// is then raised through Loaded as text.
+    /// </summary>
+    public class SerialReader : CardReader
+    {
+        protected static readonly TimeSpan QuietTime = TimeSpan.FromMilliseconds(150);
+
+        private readonly StringBuilder _buffer = new StringBuilder();
+        private readonly Timer _quietTimer;
+        protected readonly string PortName;
+        protected readonly SerialPortSettings Settings;
+        protected SerialPort Port;
+
+        public SerialReader(string portName, SerialPortSettings settings)
+        {
+            PortName = portName;
+            Settings = settings;
+            _quietTimer = new Timer(_ => Flush());
+            Enabled = Open();
+        }
+
+        public override string ID => PortName;
+
+        public override bool IsAvailable => Port != null && Port.IsOpen;
+
+        /// <summary>
+        /// The serial ports of the machine, by name.
+        /// </summary>
+        public static IEnumerable<SerialPortInfo> GetAvailablePorts()
+        {
+            return SerialPort.GetPortNames().Distinct().OrderBy(name => name).Select(name => new SerialPortInfo(name, string.Empty));
+        }
+
+        public override void Dispose()
+        {
+            Enabled = false;
+            _quietTimer.Dispose();
+            Close();
+        }
+
+        protected bool Open()
+        {
+            try
+            {
+                Port = new SerialPort(PortName, Settings.BaudRate, Settings.Parity, Settings.DataBits, Settings.StopBits)
+                {
+                    Handshake = Settings.Handshake,
+                    Encoding = Encoding.ASCII
+                };
+                Port.DataReceived += OnDataReceived;
+                Port.ErrorReceived += (s, e) => OnPortError();
+                Port.Open();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DalviVia.WF.Logging.GlobalLogger.Instance.Warning("SerialReader: cannot open " + PortName + ": " + ex.Message);
+                Close();
+                return false;
+            }
+        }
+
+        protected void Close()
+        {
+            var port = Port;
+            Port = null;
+            if (port == null)
+            {
+                return;
+            }
+
+            port.DataReceived -= OnDataReceived;
+            try
+            {
+                port.Close();
+            }
+            catch (Exception)
+            {
+            }
+
+            port.Dispose();
+        }
+
+        /// <summary>
+        /// Called when the port reports an error or can no longer be read.
+        /// </summary>
+        protected virtual void OnPortError()
+        {
+        }
+
+        private void OnDataReceived(object sender, SerialDataReceivedEventArgs e)
+        {
+            try
+            {
+                string text = ((SerialPort)sender).ReadExisting();
+                lock (_buffer)
+                {
+                    _buffer.Append(text);
+                }
+
+                _quietTimer.Change(QuietTime, Timeout.InfiniteTimeSpan);
+            }
+            catch (Exception ex)
+            {
+                DalviVia.WF.Logging.GlobalLogger.Instance.Warning("SerialReader: reading " + PortName + " failed: " + ex.Message);
+                OnPortError();
+            }
+        }
+
+        private void Flush()
+        {
+            string scan;
+            lock (_buffer)
+            {
+                scan = _buffer.ToString();
+                _buffer.Clear();
+            }
+
+            if (Enabled && scan.Trim().Length > 0)
+            {
+                OnLoaded(scan);
+            }
+        }
+    }
+}
