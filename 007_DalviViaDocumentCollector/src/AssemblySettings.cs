@@ -74,6 +74,7 @@ namespace DalviVia.DocumentCollector
         {
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Nautilus\VeriScan\Samples");
             AddSetting("PathForCollectedIds", typeof(string), Name, path);
+            AddSetting("CollectionServiceUrl", typeof(string), Name, "https://collector.example/api/UtilityLog");
         }
 
         public string PathForCollectedIds
@@ -88,6 +89,15 @@ namespace DalviVia.DocumentCollector
                     this["PathForCollectedIds"] = value;
                 }
             }
+        }
+
+        /// <summary>
+        /// Address that CloudService posts the packages to.
+        /// </summary>
+        public string CollectionServiceUrl
+        {
+            get { return (string)this["CollectionServiceUrl"]; }
+            set { this["CollectionServiceUrl"] = value; }
         }
 
         #endregion

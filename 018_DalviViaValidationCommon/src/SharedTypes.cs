@@ -9,8 +9,15 @@ namespace DalviVia.Validation.Common
         SolvaRioValidation,
         General,
         Veridocs,
-        Screening
+        Screening,
 
+        // The on-board (SolvaRio) engine under the validator's and the page reader's names.
+        OnBoard = SolvaRioValidation,
+        SEX = SolvaRioValidation,
+        VeriDocs = Veridocs,
+        // Tests that the readers themselves report, and the APD ID engine.
+        Readers = 4,
+        APD_ID
     }
 
     /// <summary>
@@ -49,6 +56,13 @@ namespace DalviVia.Validation.Common
         /// <summary >
         /// A valid license is not found for the test.
         /// </summary>
-        Unlicensed = 4
+        Unlicensed = 4,
+
+        /// <summary>
+        /// The test could not be made, its outcome is unclear, or it failed to run.
+        /// </summary>
+        NotAvailable = 5,
+        Inconclusive = 6,
+        Error = 7
     }
 }

@@ -17,7 +17,24 @@ namespace DalviVia.Validation.Common
         NoResult,
         None,
         Void,
-        BadScan
+        BadScan,
+
+        // The validator's names (010) and the result keeper's (019) for the values above.
+        Pass = Passed,
+        Success = Passed,
+        Fail = Failed,
+        Failure = Failed,
+        Skip = Skipped,
+        Warnings = Warning,
+        AgeFailed = Underage,
+        // The engine's licence has expired.
+        NotFound = Unlicensed,
+
+        // The validation could not run (System), had nothing to check (Undefined), or has no
+        // such check (Absent).
+        System = 12,
+        Undefined,
+        Absent
     }
 
     /// <summary>

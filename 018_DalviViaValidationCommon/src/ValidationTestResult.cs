@@ -11,7 +11,7 @@ namespace DalviVia.Validation.Common
     /// </summary>
     public class CrossMatchResult
     {
-        public CrossMatchResult(string fieldName, string src1, string src2, string val1, string val2, float? conf = null, int? codeResult = null)
+        public CrossMatchResult(string fieldName, string src1, string src2, string val1, string val2 = null, float? conf = null, int? codeResult = null)
         {
             FieldName = fieldName;
             Source1 = src1;

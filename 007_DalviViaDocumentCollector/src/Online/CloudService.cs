@@ -23,7 +23,7 @@ namespace DalviVia.DocumentCollector.Online
             {
                 using (var httpClient = new HttpClient())
                 {
-                    using (var httpRequestMessage = new HttpRequestMessage { RequestUri = new Uri("https://collector.example/api/UtilityLog"), Method = HttpMethod.Post })
+                    using (var httpRequestMessage = new HttpRequestMessage { RequestUri = new Uri(AssemblySettings.Default.CollectionServiceUrl), Method = HttpMethod.Post })
                     {
                         httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", "YOUR_API_TOKEN");
                         var jsonRequestBody = JsonConvert.SerializeObject(new UploadLogsRequest { FileBase64String = Convert.ToBase64String(fileBytes), ProductName = "WizzForms Desktop", ProductVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(), ScannerData = scanTime.ToString(System.Globalization.CultureInfo.InvariantCulture) });
