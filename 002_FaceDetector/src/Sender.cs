@@ -38,13 +38,13 @@ namespace FaceDetector
                 {
                     pipe.Write(dataBytesArr, 0, dataBytesArr.Length);
                     pipe.Flush();
-                    pipe.WaitForPipeDrain();
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
 
                     if (data != null)
                     {
                         pipe.Write(data, 0, data.Length);
                         pipe.Flush();
-                        pipe.WaitForPipeDrain();
+                        if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
                     }
                 }
             }

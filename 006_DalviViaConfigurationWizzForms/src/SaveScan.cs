@@ -11,6 +11,15 @@ namespace DalviVia.Configuration.WizzForms
         MRZandPDF417 = 1,
         PDF417AndMRZ = 4,
         Image = 3,
-        OCR = 5
+        OCR = 5,
+
+        // The names the scan processor and the page-reader settings dialog use.
+        Pdf417 = PDF417,
+        Mrz = MRZ,
+        MrzAndPdf147 = MRZandPDF417,
+        Pdf417AndMrz = PDF417AndMRZ,
+        PDF417andMRZ = PDF417AndMRZ,
+        ImagesOnly = Image,
+        ImageOnly = Image
     }
 }

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
+using RfidData = DalviVia.Readers.Core.RfidData;
+
 namespace DalviVia.InternalValidation
 {
     /// <summary>

@@ -12,6 +12,7 @@ using SolvaRio.Authentication.Configuration;
 using SolvaRio.Authentication.SDK;
 
 using ReaderType = DalviVia.Readers.Core.ReaderType;
+using RfidData = DalviVia.Readers.Core.RfidData;
 using ScanResult = SolvaRio.Authentication.ScanResult;
 using ValidationEngine = DalviVia.Validation.Common.ValidationEngine;
 using Logging = DalviVia.WF.Logging;

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using SettingsBase = DalviVia.Configuration.SettingsBase;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;

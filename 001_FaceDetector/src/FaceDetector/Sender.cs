@@ -44,13 +44,13 @@ namespace FaceDetector
                     pipe.Flush();
                     // Waiting for the drain keeps the prefix and the payload from racing the
                     // reader.
-                    pipe.WaitForPipeDrain();
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
 
                     if (data != null)
                     {
                         pipe.Write(data, 0, data.Length);
                         pipe.Flush();
-                        pipe.WaitForPipeDrain();
+                        if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
                     }
                 }
             }

@@ -3,6 +3,7 @@ using System.Configuration;
 using System.IO;
 using System.Reflection;
 using DalviVia.Configuration;
+using SettingsBase = DalviVia.Configuration.SettingsBase;
 using ImageProcessing.Properties;
 
 namespace ImageProcessing

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using SolvaRio.ML.Validation.Photo;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace FaceDetector.ImageProcessing
 {
@@ -30,7 +31,7 @@ namespace FaceDetector.ImageProcessing
         /// box per side unit. Example: a box of 100x100 at (200,150) gives a border of 20 each way,
         /// a crop of 165x150, and a crop origin of (160,122).
         /// </summary>
-        internal static Bitmap CropImage(Bitmap img, FaceInfo result)
+        internal static Bitmap CropImage(this Bitmap img, FaceInfo result)
         {
             float Width = result.Rectangle.Width;
             float Height = result.Rectangle.Height;
@@ -61,7 +62,7 @@ namespace FaceDetector.ImageProcessing
         /// Only 90, 180 and 270 rotate the image. Any other angle, including 0, leaves it
         /// unchanged.
         /// </summary>
-        internal static void Rotate(Bitmap img, int angle)
+        internal static void Rotate(this Bitmap img, int angle)
         {
             switch (angle)
             {

@@ -80,8 +80,9 @@ namespace DalviVia.ImageProcessing
             return Images.ContainsKey(key);
         }
         
-        public void Save(bool isMRZ, bool waitAddImage, ReaderType reader1, bool needSave = false)
+        public void Save(bool isMrz, bool setFlag, ReaderType setMode, bool addToList = false)
         {
+            bool isMRZ = isMrz, waitAddImage = setFlag, needSave = addToList; ReaderType reader1 = setMode; // 011's argument names
             // With no images, ScanTime and the paths are left untouched.
             if (Images.Count == 0) return;
             Reader = reader1;

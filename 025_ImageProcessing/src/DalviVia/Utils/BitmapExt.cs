@@ -42,7 +42,7 @@ namespace DalviVia.Utils
               /// The source must not use an indexed pixel format, because Graphics.FromImage cannot
               /// draw onto one.
               /// </summary>
-              public static Bitmap ChangeBitmapResolution(Bitmap image, int newWidth, int newHeight)
+              public static Bitmap ChangeBitmapResolution(this Bitmap image, int newWidth, int newHeight)
             {
                 int width = image.Size.Width;
                 int height = image.Size.Height;

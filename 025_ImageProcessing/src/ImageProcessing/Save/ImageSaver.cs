@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DalviVia.Utils;
-using DalviVia.Utils.Extensions;
 using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
@@ -11,10 +10,7 @@ using DalviVia.Configuration.WizzForms;
 using SELVARIA.Shared;
 using DalviVia.Utils.Saving;
 using static DalviVia.WF.Logging.GlobalLogger;
-using static DalviVia.WF.ReaderHandlers.ImageProcessingExt;
-using static DalviVia.WF.Configuration.ConfigFile;
 using System.Drawing.Imaging;
-using DalviVia.NativeBinder;
 using Tesseract;
 using DalviVia.UI.Notifications;
 using DalviVia.UI.Utils;

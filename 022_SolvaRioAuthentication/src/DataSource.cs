@@ -1,0 +1,16 @@
+namespace SolvaRio.Authentication
+{
+    /// <summary>
+    /// Where a value of the document model was read. OCR is the program's spelling of Ocr.
+    /// </summary>
+    public enum DataSource
+    {
+        PDF417 = 0,
+        MRZ = 1,
+        Rfid = 2,
+        MagStripe = 3,
+        Ocr = 4,
+        IROcr = 5,
+        OCR = Ocr,
+    }
+}
