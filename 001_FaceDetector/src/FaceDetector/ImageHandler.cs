@@ -150,7 +150,7 @@ namespace FaceDetector
                 }
                 // The copy is taken before DetectFace rotates bmp, so the copy keeps the
                 // post-orientation pose and is turned by the detected angle before cropping.
-                using (var result = new Bitmap(bmp))
+                using (var result = (Bitmap)bmp.Clone())
                 {
                     if (filtrator.DetectFace(bmp))
                     {
