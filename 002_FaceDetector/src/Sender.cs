@@ -38,13 +38,13 @@ namespace FaceDetector
                 {
                     pipe.Write(dataBytesArr, 0, dataBytesArr.Length);
                     pipe.Flush();
-                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
+                    pipe.WaitForDrain();
 
                     if (data != null)
                     {
                         pipe.Write(data, 0, data.Length);
                         pipe.Flush();
-                        if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
+                        pipe.WaitForDrain();
                     }
                 }
             }

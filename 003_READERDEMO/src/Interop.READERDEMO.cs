@@ -580,7 +580,7 @@ namespace READERDEMO {
         /// calling it a second time on this object.
         /// </summary>
         public void Dispose() {
-            Finalize();
+            UnadviseAll();
             System.GC.SuppressFinalize(this);
         }
     }

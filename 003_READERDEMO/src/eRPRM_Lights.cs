@@ -54,6 +54,12 @@ namespace READERDEMO
 		/// </summary>
 		RPRM_Light_IR_Bottom = RPRM_Light_Transmitted_IR, // just alias
 		RPRM_Light_White_Bottom = RPRM_Light_Transmitted, // just alias
-		RPRM_Light_White_Special = 0x00400000
+		RPRM_Light_White_Special = 0x00400000,
+
+		// Names 015 RegulaCardReader uses for its three page images: the full-page infrared light
+		// (its Front image), the front infrared light (FrontIr) and the ultraviolet light (FrontUv).
+		RPRM_Lights_IR_Full_Page = RPRM_Light_IR_Full,
+		RPRM_Lights_IR = RPRM_Light_IR_Front,
+		RPRM_Lights_UV_Vector = RPRM_Light_UV
 	} ;
 }

@@ -44,6 +44,17 @@ namespace READERDEMO
 		RPRM_ResultType_FingerPrints = 38,
 		RPRM_ResultType_BSI_XML_v2 = 73,
 		RPRM_ResultType_DocumentPosition = 85,
-		RPRM_ResultType_BSI_XML = 92
+		RPRM_ResultType_BSI_XML = 92,
+
+		// Names 015 RegulaCardReader uses for the results above: the barcodes whose module data it
+		// reads, the field analysis comparing the visual zone with the machine-readable zone
+		// (Document_Field_Analysis_Info with Field_Visual and Field_MRZ), the page images read by
+		// light, the graphic fields (portrait, signature) and the authenticity checks
+		// (Document_Authenticity).
+		RPRM_ResultType_Barcode_Result = RPRM_ResultType_BarCodes,
+		RPRM_ResultType_MrzOcr_Result = RPRM_ResultType_OCRLexicalAnalyze,
+		RPRM_ResultType_Reader_File_Images = RPRM_ResultType_FileImage,
+		RPRM_ResultType_Reader_Graphics_File_Images = RPRM_ResultType_Graphics,
+		RPRM_ResultType_Docs_Authenticity = RPRM_ResultType_Authenticity
 	} ;
 }

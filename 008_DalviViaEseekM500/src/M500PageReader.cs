@@ -13,7 +13,6 @@ using DalviVia.Utils;
 using DalviVia.ValidationServices;
 using DalviVia.WF.Logging;
 using M500.api;
-using ImageProcessed;
 using Shared;
 
 namespace DalviVia.EseekM500
@@ -581,6 +580,24 @@ namespace DalviVia.EseekM500
         public string[] GetAvailableReaders()
         {
             return Enabled ? new[] { SerialNumber } : new string[] { };
+        }
+
+        /// <summary>
+        /// Asks for an extra image by hand: handed on to the scan processor, which (while its wait
+        /// window is shown) takes the next scan as an image added to the current result. Does
+        /// nothing while the reader is disabled.
+        /// </summary>
+        public void SetManualImageScan()
+        {
+            _scanProcessor?.SetManualImageScan();
+        }
+
+        /// <summary>
+        /// Does nothing: the M500 has no validity LED, and its API (CM500api) offers no call to
+        /// signal a result on the device.
+        /// </summary>
+        public void ChangeLed(bool? isValid)
+        {
         }
 
         #endregion

@@ -11,6 +11,7 @@ using READERDEMO;
 using SELVARIA.Shared;
 using DalviVia.Configuration.WizzForms;
 using DalviVia.PageReader;
+using AssemblySettings = DalviVia.PageReader.AssemblySettings;
 using Shared;
 using DalviVia.Readers.Core;
 using DalviVia.ImageProcessing;

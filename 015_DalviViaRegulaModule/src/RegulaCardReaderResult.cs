@@ -6,6 +6,7 @@ using DalviVia.Readers.Core;
 using Shared;
 using DalviVia.UI.Notifications;
 using DalviVia.PageReader;
+using AssemblySettings = DalviVia.PageReader.AssemblySettings;
 using ParserHelper;
 using DalviVia.Utils;
 using DalviVia.Configuration.WizzForms;

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Text;
 using DalviVia.Screening.WebClient.Interaction;
 using Newtonsoft.Json;
-using DalviVia.Blacklist.WebClient.Interaction;
 using DalviVia.Online.Utils;
 using DalviVia.WF.Logging;
 
@@ -18,7 +17,11 @@ namespace DalviVia.Screening.WebClient
     public class ScreeningClient
     {
 
-        private const string BaseUrl = "https://screening.service.example/";
+        /// <summary>
+        /// The service's address, ending with "/"; DalviVia.Screening sets it from its
+        /// ScreeningServiceUrl setting.
+        /// </summary>
+        public string BaseUrl { get; set; } = "https://screening.service.example/";
         private const string DebugBaseUrl = "https://screening.service.example/";
         private const string Api = "api/";
 

@@ -145,6 +145,9 @@ namespace SolvaRio.Faces.Detection
             return faces;
         }
 
+        /// <summary>
+        /// The strongest face of the image as it is, or null.
+        /// </summary>
         public Face DetectSingle(Bitmap image)
         {
             return GetMaxFace(Detect(image));
@@ -172,6 +175,9 @@ namespace SolvaRio.Faces.Detection
             return best;
         }
 
+        /// <summary>
+        /// Releases the model's ONNX Runtime session.
+        /// </summary>
         public void Dispose()
         {
             session.Dispose();

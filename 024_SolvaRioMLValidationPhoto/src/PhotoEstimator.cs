@@ -125,6 +125,9 @@ namespace SolvaRio.ML.Validation.Photo
             return this.TryEstimate(() => this.Estimate(bitmap), out result);
         }
 
+        /// <summary>
+        /// Releases the cascade; Initialize loads it again.
+        /// </summary>
         public void Dispose()
         {
             this.cascade?.Dispose();

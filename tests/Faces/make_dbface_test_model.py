@@ -1,14 +1,18 @@
-"""Writes a small ONNX model with the inputs and outputs of a DBFace face detector, for the tests of
-SolvaRio.Faces.Detection.DbFaceDetector and FaceDetector3.exe (the real DBFace weights cannot be
-had here). Run with Debian's python3 (package python3-onnx): /usr/bin/python3 this.py OUT.onnx
+"""Writes a small ONNX model with the input and outputs of a DBFace face detector, for the tests of
+SolvaRio.Faces.Detection.DbFaceDetector and FaceDetector3.exe (the DBFace weights cannot be had
+here). Run with Debian's python3 (package python3-onnx):
 
-The model is no face detector: its heat map marks warm-coloured regions (red above blue) that are
-brighter above than below, as the ID-card photo of the tests is (light background, face and hair
-over a dark collar and an orange suit). So it finds that photo on the card, scores it highest upright
-(the vertical brightness term turns negative upside down and vanishes sideways), and finds nothing
-on a plain card. Input "input" 1x3xHxW (B, G, R planes, normalised as DbFaceDetector does); outputs
-at a quarter of the size: "hm", "pool" (hm max-pooled 3x3), "tlrb" and "landmark" (constants:
-every detection gets the same box and an upright face's landmarks).
+    /usr/bin/python3 make_dbface_test_model.py OUT.onnx
+
+It is no trained detector but a few fixed operations: its heat map is high where a window of skin
+colour (warm and bright pixels) has warmer and brighter pixels above it than below it, as a face
+with hair above and a dark collar below has. So it finds the face of the tests' ID card, scores it
+highest upright, lower turned sideways or upside down, and finds nothing on a card without a photo.
+
+Input "input": 1x3xHxW, B, G, R planes normalised as DbFaceDetector does ((v / 255 - mean) / std).
+Outputs, at a quarter of the input's size: "hm" (the heat map), "pool" (hm max-pooled 3x3),
+"tlrb" (the same box for every cell: BOX cells to the left, top, right and bottom of the centre) and
+"landmark" (the same upright face's points for every cell).
 """
 import sys
 
@@ -16,40 +20,67 @@ import numpy as np
 import onnx
 from onnx import TensorProto, helper, numpy_helper
 
-WINDOW = 41          # cells (4 pixels each) of the square window the heat map looks through
-WARMTH = 1.2         # weight of the window's mean warmth (normalised R - B)
-SLOPE = 1.5          # weight of the window's upper-half brightness minus its lower half
-BIAS = -1.0          # added before the sigmoid
-BOX = [14.0, 18.0, 14.0, 16.0]   # cells from the centre to the left, top, right and bottom edge
+WINDOW = 15            # cells (4 pixels each) of the square window of skin, and of the parts above and below
+SKIN = 4.0             # weight of the window's share of skin pixels
+SLOPE = 2.0            # weight of (warmth + brightness) above the window minus below it...
+GATE = (10.0, 0.3)     # ...counted only where the window's skin share passes 0.3 (sigmoid of 10 x excess)
+BIAS = -3.0
+BOX = [12.0, 20.0, 12.0, 6.0]                  # cells to the left, top, right and bottom edge
+LANDMARKS_X = [-5.0, 5.0, 0.0, -4.0, 4.0]      # cells from the centre: eyes, nose, mouth corners
+LANDMARKS_Y = [-4.0, -4.0, 2.0, 8.0, 8.0]
+
+
+def constant(name, values, shape=None):
+    array = np.array(values, np.float32)
+    return numpy_helper.from_array(array.reshape(shape) if shape else array, name)
+
+
+def coded(offset):
+    """The value that DbFaceDetector decodes to offset: gated exp of 4 x value."""
+    size = abs(offset)
+    return float(np.sign(offset) * (np.log(size) if size >= np.e else size / np.e) / 4)
 
 
 def main(path):
-    # Per-pixel features: warmth = R - B and brightness = mean of B, G, R.
-    features = np.array([[-1, 0, 1], [1 / 3, 1 / 3, 1 / 3]], np.float32).reshape(2, 3, 1, 1)
     half = WINDOW // 2
-    window = np.zeros((1, 2, WINDOW, WINDOW), np.float32)
-    window[0, 0] = WARMTH / WINDOW ** 2
-    window[0, 1, :half] = SLOPE / (half * WINDOW)
-    window[0, 1, half + 1:] = -SLOPE / (half * WINDOW)
-    # Landmark offsets in cells, stored as DbFaceDetector decodes them: value = ln(offset) / 4
-    # for |offset| >= e, offset / (4e) below that (the gated exponent), negative for negative.
-    def code(offset):
-        return np.sign(offset) * (np.log(abs(offset)) if abs(offset) >= np.e else abs(offset) / np.e) / 4
-    xs, ys = [-5, 5, 0, -4, 4], [-4, -4, 2, 8, 8]
-    landmark = np.array([code(v) for v in xs + ys], np.float32).reshape(1, 10, 1, 1)
-
+    # Per pixel, over planes B, G, R: three sigmoid arguments whose product marks skin
+    # (0.3 < R - B < 1.3 and mean > 0.6), and warmth (R - B) plus brightness (mean).
+    skin_terms = [[-10, 0, 10], [10, 0, -10], [10 / 3, 10 / 3, 10 / 3]]
+    shade = [[-1 + 1 / 3, 1 / 3, 1 + 1 / 3]]
     constants = [
-        numpy_helper.from_array(features, "features"),
-        numpy_helper.from_array(window, "window"),
-        numpy_helper.from_array(np.array([BIAS], np.float32), "bias"),
-        numpy_helper.from_array(np.array(BOX, np.float32).reshape(1, 4, 1, 1), "box"),
-        numpy_helper.from_array(landmark, "landmark_code"),
-        numpy_helper.from_array(np.array(0, np.float32), "zero"),
+        constant("skin_w", skin_terms, (3, 3, 1, 1)), constant("skin_b", [-3, 13, -6]),
+        constant("shade_w", shade, (1, 3, 1, 1)),
+        constant("gate_scale", GATE[0]), constant("gate_shift", GATE[1]),
+        constant("skin_weight", SKIN), constant("slope", SLOPE), constant("bias", BIAS),
+        constant("box", BOX, (1, 4, 1, 1)),
+        constant("landmark_code", [coded(v) for v in LANDMARKS_X + LANDMARKS_Y], (1, 10, 1, 1)),
+        constant("zero", 0.0),
     ]
+    cells = dict(kernel_shape=[4, 4], strides=[4, 4])
+    window = dict(count_include_pad=0)
     nodes = [
-        helper.make_node("Conv", ["input", "features"], ["pixel_features"]),
-        helper.make_node("AveragePool", ["pixel_features"], ["cells"], kernel_shape=[4, 4], strides=[4, 4]),
-        helper.make_node("Conv", ["cells", "window", "bias"], ["logit"], pads=[half] * 4),
+        helper.make_node("Conv", ["input", "skin_w", "skin_b"], ["skin_terms"]),
+        helper.make_node("Sigmoid", ["skin_terms"], ["skin_parts"]),
+        helper.make_node("ReduceProd", ["skin_parts"], ["skin"], axes=[1], keepdims=1),
+        helper.make_node("AveragePool", ["skin"], ["skin_cells"], **cells),
+        helper.make_node("Conv", ["input", "shade_w"], ["shade"]),
+        helper.make_node("AveragePool", ["shade"], ["shade_cells"], **cells),
+        # Means over the window, the window and what lies above it, and the window and below it.
+        helper.make_node("AveragePool", ["skin_cells"], ["skin_share"], kernel_shape=[WINDOW, WINDOW],
+                         pads=[half] * 4, **window),
+        helper.make_node("AveragePool", ["shade_cells"], ["above"], kernel_shape=[WINDOW + 1, WINDOW],
+                         pads=[WINDOW, half, 0, half], **window),
+        helper.make_node("AveragePool", ["shade_cells"], ["below"], kernel_shape=[WINDOW + 1, WINDOW],
+                         pads=[0, half, WINDOW, half], **window),
+        helper.make_node("Sub", ["above", "below"], ["slant"]),
+        helper.make_node("Sub", ["skin_share", "gate_shift"], ["excess"]),
+        helper.make_node("Mul", ["excess", "gate_scale"], ["gate_arg"]),
+        helper.make_node("Sigmoid", ["gate_arg"], ["gate"]),
+        helper.make_node("Mul", ["slant", "gate"], ["gated"]),
+        helper.make_node("Mul", ["gated", "slope"], ["slant_term"]),
+        helper.make_node("Mul", ["skin_share", "skin_weight"], ["skin_term"]),
+        helper.make_node("Add", ["slant_term", "skin_term"], ["sum"]),
+        helper.make_node("Add", ["sum", "bias"], ["logit"]),
         helper.make_node("Sigmoid", ["logit"], ["hm"]),
         helper.make_node("MaxPool", ["hm"], ["pool"], kernel_shape=[3, 3], pads=[1, 1, 1, 1]),
         helper.make_node("Mul", ["hm", "zero"], ["zeros"]),

@@ -44,13 +44,13 @@ namespace FaceDetector
                     pipe.Flush();
                     // Waiting for the drain keeps the prefix and the payload from racing the
                     // reader.
-                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
+                    pipe.WaitForDrain();
 
                     if (data != null)
                     {
                         pipe.Write(data, 0, data.Length);
                         pipe.Flush();
-                        if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipe.WaitForPipeDrain();
+                        pipe.WaitForDrain();
                     }
                 }
             }

@@ -1,0 +1,11 @@
+namespace READERDEMO
+{
+    /// <summary>
+    /// Chip-reading notification returned by IDocReader.GetRFIDNotification.
+    /// The type library's values are not part of this program: no caller names one, they pass
+    /// between the server and the declarations above as plain integers.
+    /// </summary>
+    public enum eRFID_Notification
+    {
+    }
+}
