@@ -140,14 +140,6 @@ namespace WizzForms
             set { this["CustomHotkeys"] = value; }
         }
 
-        /// <summary>
-        /// Writes the settings, creating the settings folder when it is missing.
-        /// </summary>
-        public void Save()
-        {
-            Save(true);
-        }
-
         protected override AssemblyName GetCurrentAssemblyName()
         {
             return Assembly.GetExecutingAssembly().GetName();

@@ -148,6 +148,14 @@ namespace DalviVia.Configuration
         }
 
         /// <summary>
+        /// Writes the settings, creating the settings folder when it is missing (Save(true)).
+        /// </summary>
+        public void Save()
+        {
+            Save(true);
+        }
+
+        /// <summary>
         /// Writes every setting to the file. With createDirectory the settings folder is created
         /// when missing. A failure is recorded, not thrown.
         /// </summary>

@@ -20,6 +20,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using AssemblySettings = DalviVia.Configuration.WizzForms.AssemblySettings;
 
 #endregion
 

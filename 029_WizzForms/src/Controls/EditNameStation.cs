@@ -1,0 +1,20 @@
+using DalviVia.Configuration.WizzForms;
+
+namespace WizzForms.Controls
+{
+    /// <summary>
+    /// Edits the station name (AssemblySettings.NameStation), stored with each access log entry and
+    /// usable in image file names.
+    /// </summary>
+    public class EditNameStation : TextSettingForm
+    {
+        public EditNameStation()
+            : base("Name station", "The name of this station:", AssemblySettings.Default.NameStation, value =>
+            {
+                AssemblySettings.Default.NameStation = value;
+                AssemblySettings.Default.Save();
+            })
+        {
+        }
+    }
+}
