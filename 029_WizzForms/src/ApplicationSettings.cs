@@ -109,6 +109,27 @@ namespace WizzForms
         }
 
         /// <summary>
+        /// The SHA-256 hash (hex) of the password that unlocks the settings menu items; empty while
+        /// no password is set.
+        /// </summary>
+        [SettingAutoRegistration(DefaultValue = "", Group = STR_Name)]
+        public string SecurityPassword
+        {
+            get { return (string)this["SecurityPassword"]; }
+            set { this["SecurityPassword"] = value; }
+        }
+
+        /// <summary>
+        /// Where "Check for new version" reads the latest version number (a text file holding it).
+        /// </summary>
+        [SettingAutoRegistration(DefaultValue = "http://127.0.0.1/WizzForms/version.txt", Group = STR_Name)]
+        public string UpdateCheckUrl
+        {
+            get { return (string)this["UpdateCheckUrl"]; }
+            set { this["UpdateCheckUrl"] = value; }
+        }
+
+        /// <summary>
         /// Whether balloon tips are shown ("Hide balloon tips" is its negation).
         /// </summary>
         [SettingAutoRegistration(DefaultValue = true, Group = STR_Name)]

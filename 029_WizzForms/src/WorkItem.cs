@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Forms;
 using SELVARIA.MainWorkItemBase;
 using SELVARIA.Shared;
+using Shared;
 using SELVARIA.UICommands;
 using DataStore;
 using DalviVia.Configuration.WizzForms;

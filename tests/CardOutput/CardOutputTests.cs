@@ -22,6 +22,9 @@ using WizzSettings = DalviVia.Configuration.WizzForms.AssemblySettings;
 
 namespace WizzForms.Tests.CardOutput
 {
+    // WizzForms.WorkItem (the root work item) would be found first inside WizzForms.*.
+    using WorkItem = Microsoft.Practices.CompositeUI.WorkItem;
+
     /// <summary>
     /// The card's ways out of the main program (029): the CSV/XML scan log, the COM writer's text,
     /// the TWAIN scan, the database check, the encryption of stored fields and the credit card

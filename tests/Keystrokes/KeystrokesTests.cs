@@ -13,6 +13,9 @@ using Xunit;
 
 namespace WizzForms.Tests.Keystrokes
 {
+    // WizzForms.WorkItem (the root work item) would be found first inside WizzForms.*.
+    using WorkItem = Microsoft.Practices.CompositeUI.WorkItem;
+
     /// <summary>
     /// Starts openbox on the test display: Mono's SendKeys reaches a window only while a window
     /// manager runs.

@@ -225,7 +225,7 @@ namespace WizzForms.SendKeys
         /// </summary>
         private string GetSelectedPath(string initialPath)
         {
-            using (ImageProcessing.SelectSaveFolderForm form = new ImageProcessing.SelectSaveFolderForm(initialPath))
+            using (DalviVia.UI.Utils.Forms.SelectSaveFolderForm form = new DalviVia.UI.Utils.Forms.SelectSaveFolderForm(initialPath))
             {
                 if (form.ShowDialog() == DialogResult.OK)
                 {

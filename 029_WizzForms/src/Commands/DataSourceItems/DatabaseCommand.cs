@@ -14,6 +14,7 @@ using DalviVia.UI.Notifications;
 
 namespace WizzForms.Commands.DataSourceItems
 {
+    using Utils = DalviVia.LicenseManager.Utils;
     /// <summary>
     /// Toggles the credit card interface and its F8/F10 hot keys; this requires Plus edition or
     /// higher.

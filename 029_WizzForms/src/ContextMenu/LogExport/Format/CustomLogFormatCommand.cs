@@ -7,6 +7,7 @@ using DataStore.LogExport;
 
 namespace WizzForms.ContextMenu.LogExport.Format
 {
+    using Utils = DataStore.LogExport.Utils;
     /// <summary>
     /// Selects the custom log template and opens its file for editing.
     /// </summary>
