@@ -297,6 +297,7 @@ namespace WizzForms.Tests.Shell
         public void TheLogsCollectorCommandZipsTheLogsAndSettings()
         {
             Directory.CreateDirectory(Path.Combine(AppPath, "Logs"));
+            File.AppendAllText(Path.Combine(AppPath, "Logs", "Log_collect.txt"), "a log line");
             ApplicationSettings.Default.Save(true);
             var command = (LogsCollectorCommand)FormatterServices.GetUninitializedObject(typeof(LogsCollectorCommand));
             command.Execute(null);
@@ -314,6 +315,7 @@ namespace WizzForms.Tests.Shell
             }
             finally
             {
+                File.Delete(Path.Combine(AppPath, "Logs", "Log_collect.txt"));
                 if (File.Exists(archive))
                     File.Delete(archive);
                 if (!Directory.EnumerateFileSystemEntries(Path.GetDirectoryName(archive)).Any())
