@@ -50,7 +50,7 @@ namespace ParserHelper
         /// <summary>"FIRST MIDDLE LAST"; the name field as read is kept in ParsedFields.</summary>
         public string FullName { get; set; }
 
-        /// <summary>"M", "F" or "X" (not specified).</summary>
+        /// <summary>"Male" or "Female"; any other code as read.</summary>
         public string Gender { get; set; }
 
         /// <summary>Eye colour name ("Brown"); the raw code is in ParsedFields["EyeColor"].</summary>

@@ -15,8 +15,8 @@ namespace ParserHelper
         /// (MRZ or bank card Luhn digit), a missing mandatory field (document number, last name,
         /// birth date, expiry), an impossible date and an AAMVA header that disagrees with its
         /// data are errors (IsValid false); when false (the default) they are only warnings.
-        /// Unreadable or truncated text is always an error, an expired document always only a
-        /// warning. The setting is process-wide.
+        /// Unreadable or truncated text is always an error; an expired document is neither (the
+        /// caller checks expiry). The setting is process-wide.
         /// </summary>
         public static bool StrictVerification { get; set; }
 

@@ -46,8 +46,8 @@ namespace ParserHelper
 
         /// <summary>
         /// Ends a parse that produced a card: checks the mandatory fields (number, last name, and
-        /// where the format has them birth date and expiry), warns when the document has expired,
-        /// and hands the card to the result.
+        /// where the format has them birth date and expiry) and hands the card to the result.
+        /// Expiry is the caller's check, not a problem of the parse.
         /// </summary>
         internal ParserResult Finish(bool birthDateRequired, bool expiryRequired)
         {
@@ -55,10 +55,6 @@ namespace ParserHelper
                 || (birthDateRequired && Card.Birthdate == null) || (expiryRequired && Card.ExpirationDate == null))
             {
                 Verification(ValidationCodeNumber.MissingMandatoryField);
-            }
-            if (Card.ExpirationDate != null && Card.ExpirationDate.Value < DateTime.Today)
-            {
-                Result.Add(ValidationCodeNumber.Expired, false);
             }
             if (string.IsNullOrEmpty(Card.FullName))
             {
@@ -127,11 +123,11 @@ namespace ParserHelper
             return trimmed.Length == 0 || upper == "NONE" || upper == "UNAVL" ? null : trimmed;
         }
 
-        /// <summary>"M", "F" or "X" from AAMVA ("1", "2", "9") or ICAO ("M", "F", "X", "&lt;") codes; other text unchanged.</summary>
+        /// <summary>"Male" or "Female" from AAMVA ("1", "2", "M", "F") or ICAO ("M", "F") codes; other text as read.</summary>
         internal static string Gender(string code)
         {
             string c = (code ?? string.Empty).Trim().ToUpperInvariant();
-            return c == "1" || c == "M" ? "M" : c == "2" || c == "F" ? "F" : c == "9" || c == "X" || c == "<" ? "X" : NullIfEmpty(c);
+            return c == "1" || c == "M" ? "Male" : c == "2" || c == "F" ? "Female" : NullIfEmpty(c);
         }
 
         /// <summary>The AAMVA (ANSI D-20) eye colour name of a code ("BRO" gives "Brown"); an unknown code unchanged.</summary>

@@ -125,7 +125,7 @@ namespace ParserHelper
         /// <summary>A date field holds no valid date.</summary>
         InvalidDate = 31,
 
-        /// <summary>The document has expired (always only a warning).</summary>
+        /// <summary>The document has expired (not reported by the parser: expiry is the caller's check).</summary>
         Expired = 40,
     }
 }

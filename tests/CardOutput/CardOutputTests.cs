@@ -12,6 +12,7 @@ using DataStore.DatabaseSqlExpress;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.Utility;
+using SELVARIA.Parsers;
 using SELVARIA.Shared;
 using WizzForms.ComWriter;
 using WizzForms.Controls;
@@ -249,6 +250,17 @@ namespace WizzForms.Tests.CardOutput
                 Environment.SetEnvironmentVariable(AcquireDialog.ScanFileVariable, null);
             }
             Assert.Equal(File.ReadAllText(scan), sink.Received);
+        }
+
+        [Fact]
+        public void CreditCardController_GenderOfAScannedLicence()
+        {
+            // The licence's sex is 1; the parser service publishes its card, the window's controller reads it.
+            Card card = null;
+            var service = new CardIssuingService();
+            service.CardCreated += (sender, e) => card = e.Data.Item2;
+            service.Process(Selvaria.SelvariaTests.Licence);
+            Assert.True(new CardSubmitController(card).Gender);
         }
 
         [Fact]

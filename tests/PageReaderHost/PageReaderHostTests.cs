@@ -6,10 +6,12 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using DalviVia.Configuration.WizzForms;
+using DalviVia.PageReader;
 using DalviVia.Readers.Core;
 using DalviVia.Readers.Gemalto.PageReader.ProcessHandler;
 using DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Command;
 using DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Data;
+using SELVARIA.Parsers;
 using SELVARIA.Shared;
 using Xunit;
 
@@ -92,6 +94,36 @@ namespace WizzForms.Tests.PageReaderHost
         {
             string[] seen = WithSettingsKept(() => TestHost.InFreshDomain(ParseDocumentTypes, string.Empty));
             Assert.Equal(new[] { "VISA", "RESIDENCE PERMIT", "ID CARD", "IDENTITY CARD" }, seen);
+        }
+
+        [Fact]
+        public void AValidIdCardZoneGivesACardThatTheVerdictPasses()
+        {
+            string[] seen = WithSettingsKept(() => TestHost.InFreshDomain(VerdictOfIdCard, string.Empty));
+            Assert.Equal(new[] { "PASSED" }, seen);
+        }
+
+        /// <summary>
+        /// The ICAO TD1 specimen, valid to 2034, through the parser service that publishes the
+        /// reader's card, then the verdict's flags as the main program's work item sets them.
+        /// </summary>
+        private static string[] VerdictOfIdCard(string unused)
+        {
+            MrzData mrz = Zone();
+            mrz.Line1 = "I<UTOD231458907<<<<<<<<<<<<<<<";
+            mrz.Line2 = "7408122F3404159UTO<<<<<<<<<<<2";
+            mrz.Line3 = "ERIKSSON<<ANNA<MARIA<<<<<<<<<<";
+            mrz.LineCount = 3;
+            mrz.DocNumber = "D23145890";
+            mrz.DocTypeCode = "I<";
+            mrz.DocType = "ID CARD";
+            mrz.ExpiryDate = new DateTime(2034, 4, 15);
+            Card card = null;
+            var service = new CardIssuingService();
+            service.CardCreated += (sender, e) => card = e.Data.Item2;
+            service.Process(new MmmPageReaderResult(mrz));
+            var keeper = new ValidationResultKeeper { ParserValidationFailed = !card.IsValid, Expired = card.CheckExpiration() };
+            return new[] { keeper.GetCodeResult().Item2 };
         }
 
         private static MrzData Zone()

@@ -81,7 +81,7 @@ namespace WizzForms.Tests.ParserHelper
             Assert.Equal(new DateTime(1975, 7, 15), card.Birthdate);
             Assert.Equal(new DateTime(2022, 8, 31), card.IssueDate);
             Assert.Equal(new DateTime(2030, 8, 31), card.ExpirationDate);
-            Assert.Equal(new[] { "M", "Brown", "Black", "070 IN", "180" }, new[] { card.Gender, card.EyeColor, card.HairColor, card.Height, card.WeightLBS });
+            Assert.Equal(new[] { "Male", "Brown", "Black", "070 IN", "180" }, new[] { card.Gender, card.EyeColor, card.HairColor, card.Height, card.WeightLBS });
             Assert.Equal(new[] { "D", "NONE", "NONE" }, new[] { card.ClassificationCode, card.RestrictionCode, card.EndorsementsCode });
             Assert.Equal("BRO", result.IdentityCardPresenter.ParsedFields["EyeColor"]);
             Assert.Equal("BLK", result.IdentityCardPresenter.ParsedFields["HairColor"]);
@@ -98,7 +98,7 @@ namespace WizzForms.Tests.ParserHelper
             Assert.Equal("P", card.DocumentType);
             Assert.Equal("L898902C3", card.LicenseNumber);
             Assert.Equal(new[] { "UTO", "UTO", "Utopia", "UTO" }, new[] { card.CountryCode, card.Country, card.IssuedBy, card.JurisdictionCode });
-            Assert.Equal(new[] { "ANNA", "MARIA", "ERIKSSON", "ANNA MARIA ERIKSSON", "F" }, new[] { card.FirstName, card.MiddleName, card.LastName, card.FullName, card.Gender });
+            Assert.Equal(new[] { "ANNA", "MARIA", "ERIKSSON", "ANNA MARIA ERIKSSON", "Female" }, new[] { card.FirstName, card.MiddleName, card.LastName, card.FullName, card.Gender });
             Assert.Equal(new DateTime(1974, 8, 12), card.Birthdate);
             Assert.Equal(new DateTime(2034, 4, 15), card.ExpirationDate);
             Assert.Equal("ZE184226B", result.IdentityCardPresenter.ParsedFields["OptionalData"]);
@@ -118,7 +118,7 @@ namespace WizzForms.Tests.ParserHelper
             Assert.Equal(new[] { "123 MAIN ST", "APT 4", "ALEXANDRIA", "22301" }, new[] { card.Address1, card.Address2, card.City, card.PostalCode });
             Assert.Equal(new DateTime(1975, 7, 15), card.Birthdate);
             Assert.Equal(new DateTime(2030, 7, 31), card.ExpirationDate);
-            Assert.Equal(new[] { "D", "M", "5-10", "180", "Black", "Brown" }, new[] { card.ClassificationCode, card.Gender, card.Height, card.WeightLBS, card.HairColor, card.EyeColor });
+            Assert.Equal(new[] { "D", "Male", "5-10", "180", "Black", "Brown" }, new[] { card.ClassificationCode, card.Gender, card.Height, card.WeightLBS, card.HairColor, card.EyeColor });
             Assert.Equal("BRO", result.IdentityCardPresenter.ParsedFields["EyeColor"]);
         }
 
@@ -246,12 +246,12 @@ namespace WizzForms.Tests.ParserHelper
         }
 
         [Fact]
-        public void AnExpiredDocumentStaysValidWithAWarning()
+        public void AnExpiredDocumentStaysValidWithoutAWarning()
         {
             var expired = Parse(IdCard);
 
             Assert.True(expired.ValidationCode.IsValid);
-            Assert.Equal(new[] { ValidationCodeNumber.Expired }, Warnings(expired));
+            Assert.Empty(Warnings(expired));
             Assert.Equal(new DateTime(2012, 4, 15), Card(expired).ExpirationDate);
         }
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using DalviVia.EseekImageScanner;
+using DalviVia.PageReader;
 using DalviVia.Services;
 using DalviVia.Services.DeviceHub;
 using Microsoft.Practices.CompositeUI;
@@ -39,7 +40,7 @@ namespace WizzForms.Tests.Selvaria
             return header + "DL" + (header.Length + 10).ToString("D4") + body.Length.ToString("D4") + body;
         }
 
-        private static readonly string Licence = Barcode("DAQT12345678", "DCSPUBLIC", "DACJOHN", "DADQUINCY", "DCAD",
+        internal static readonly string Licence = Barcode("DAQT12345678", "DCSPUBLIC", "DACJOHN", "DADQUINCY", "DCAD",
             "DCBNONE", "DCDNONE", "DBA08312030", "DBD08312022", "DBB07151975", "DBC1", "DAYBRO", "DAZBLK", "DAU070 IN",
             "DAW180", "DAG123 MAIN ST", "DAHAPT 4", "DAIALEXANDRIA", "DAJVA", "DAK223011234  ", "DCGUSA");
 
@@ -131,7 +132,20 @@ namespace WizzForms.Tests.Selvaria
             // Text that is no document is still published, as an Unknown card, never as a parsing error.
             Assert.Equal("hello, not a document", root.Cards[3].Item1);
             Assert.Equal(TypeScan.Unknown, root.Cards[3].Item2.DataType);
+            Assert.False(root.Cards[3].Item2.IsValid);
             Assert.Null(root.Cards[3].Item2.Number);
+        }
+
+        [Fact]
+        public void ALicenceThatExpiredIn2019IsShownExpiredNotFailed()
+        {
+            var root = NewScanWorkItem();
+            root.OnDataLoaded(Licence.Replace("DBA08312030", "DBA08312019"));
+
+            // The verdict's flags as the main program's work item sets them from the card.
+            Card card = root.Cards.Single().Item2;
+            var keeper = new ValidationResultKeeper { ParserValidationFailed = !card.IsValid, Expired = card.CheckExpiration() };
+            Assert.Equal("EXPIRED", keeper.GetCodeResult().Item2);
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace SELVARIA.Parsers
         private void Process(string text)
         {
             ParserResult resultXv = null;
-            Shared.Card card = new Shared.Card();
+            Shared.Card card = new Shared.Card() { IsValid = false };
             AamvaCard xlCard = null;
             Dictionary<string, string> p = null;
             // if string starts with "MRZ" classify it as MRZ text

@@ -13,7 +13,10 @@ namespace SELVARIA.Shared
     /// </summary>
     public class Card
     {
-        public bool IsValid { get; set; }
+        /// <summary>
+        /// True until the text parser's verdict (028 CardIssuingService) says otherwise.
+        /// </summary>
+        public bool IsValid { get; set; } = true;
 
         public TypeScan DataType { get; set; }
 
