@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using DalviVia.Configuration.WizzForms;
 using DalviVia.WF.Logging;
+using Microsoft.Win32;
+using SELVARIA.MainWorkItemBase;
 using SELVARIA.Parsers;
 using SELVARIA.Shared;
 using SELVARIA.Shared.Services;
@@ -40,7 +43,8 @@ namespace WizzForms
         }
 
         /// <summary>
-        /// Builds and runs the root work item; returns when the tray shell's loop has ended.
+        /// Builds and runs the root work item, registers the global hotkeys and follows power resume
+        /// and session unlock while the tray shell's loop runs; returns when it has ended.
         /// </summary>
         private static void Start()
         {
@@ -54,9 +58,54 @@ namespace WizzForms
                 var root = CreateRootWorkItem(shellForm, shell);
                 CreateWpfApplication();
                 root.Run();
+                RegisterHotkeys();
+                SystemEvents.PowerModeChanged += OnPowerModeChanged;
+                SystemEvents.SessionSwitch += OnSessionSwitch;
                 System.Windows.Forms.Application.Run(shell);
+                SystemEvents.PowerModeChanged -= OnPowerModeChanged;
+                SystemEvents.SessionSwitch -= OnSessionSwitch;
                 // Exit has terminated it already; this ends it when the loop stopped otherwise.
                 root.Terminate();
+            }
+        }
+
+        /// <summary>
+        /// The global hotkeys of the saved settings: Ctrl+F12 (TWAIN scan); F9 and Ctrl+F9 while the
+        /// page reader's image dialog is on; F8 and F10 while the credit card interface is on, in
+        /// the Plus edition or higher.
+        /// </summary>
+        internal static void RegisterHotkeys()
+        {
+            Application.RegisterHotKeyButtonForScan();
+            if (DalviVia.PageReader.AssemblySettings.Default.ImageDialogType != 0)
+            {
+                Application.RegisterHotKeyButtonFor3mDialog();
+            }
+            if (ExternalConfig.EnableCreditCardInterface && DalviVia.LicenseManager.Utils.IsPlusEditionOrHigher())
+            {
+                Application.RegisterHotKeyButtonForCreditCardInt();
+            }
+        }
+
+        /// <summary>
+        /// The readers are looked for again after power resume.
+        /// </summary>
+        internal static void OnPowerModeChanged(object sender, PowerModeChangedEventArgs e)
+        {
+            if (e.Mode == PowerModes.Resume)
+            {
+                CardReadersManager.Instance.InitReadersOnSystemEvents(InitType.OnPowerResume);
+            }
+        }
+
+        /// <summary>
+        /// The readers are looked for again after the session is unlocked.
+        /// </summary>
+        internal static void OnSessionSwitch(object sender, SessionSwitchEventArgs e)
+        {
+            if (e.Reason == SessionSwitchReason.SessionUnlock)
+            {
+                CardReadersManager.Instance.InitReadersOnSystemEvents(InitType.SessionUnlock);
             }
         }
 

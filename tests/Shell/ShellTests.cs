@@ -169,7 +169,7 @@ namespace WizzForms.Tests.Shell
         {
             var cfg = MainWorkItemBaseSettings.Default;
             cfg.RawLog = false;
-            cfg.SaveUnrecognized = false;
+            ExternalConfig.SaveUnrecognizedCard = false;
             cfg.RunOnStartup = false;
             ComWriterSettings.Default.IsComWriterEnabled = false;
 
@@ -177,7 +177,7 @@ namespace WizzForms.Tests.Shell
             var raw = Command<RawLogCommand>();
             typeof(RawLogCommand).GetField("_appPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(raw, TestHost.NewTempDirectory());
             results.Add("RawLog " + Twice(raw, () => cfg.RawLog));
-            results.Add("SaveUnrecognized " + Twice(Command<SaveUnrecognizedCommand>(), () => cfg.SaveUnrecognized));
+            results.Add("SaveUnrecognized " + Twice(Command<SaveUnrecognizedCommand>(), () => ExternalConfig.SaveUnrecognizedCard));
             var startup = Command<RunOnStartupCommand>();
             startup.Execute(null);
             string runValue;
@@ -198,6 +198,57 @@ namespace WizzForms.Tests.Shell
             exit.Execute(null);
             results.Add("Exit " + item.Disposed);
             return string.Join("|", results);
+        }
+
+        [Fact]
+        public void TheStartRegistersCtrlF12AndTheImageDialogHotkeysButNotTheCreditCardOnesBelowPlus()
+        {
+            // Under Mono user32 is missing: each registration is tried and logged as refused.
+            Assert.Equal("Ctrl+F12,F9,Ctrl+F9", TestHost.InFreshDomain(RegisterTheStartHotkeys));
+        }
+
+        private static string RegisterTheStartHotkeys()
+        {
+            DalviVia.PageReader.AssemblySettings.Default.ImageDialogType = 1;
+            ExternalConfig.EnableCreditCardInterface = true;
+            string log = Path.Combine(AppPath, "Logs", $"Log_{DateTime.Now:yyyyMMdd}.txt");
+            long start = File.Exists(log) ? new FileInfo(log).Length : 0;
+            Program.RegisterHotkeys();
+            string text = File.ReadAllText(log).Substring((int)start);
+            return string.Join(",", System.Text.RegularExpressions.Regex.Matches(text, @"Hot key (\S+) cannot be registered")
+                .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value));
+        }
+
+        [Fact]
+        public void ASessionUnlockHasTheReaderManagerLookForReadersAgainAfterTenSeconds()
+        {
+            Assert.Equal("before 9 s: False, by 29 s: True", TestHost.InFreshDomain(UnlockTheSession));
+        }
+
+        private static string UnlockTheSession()
+        {
+            var ready = new ManualResetEvent(false);
+            CardReadersManager.Instance.Ready = () => ready.Set();
+            Program.OnSessionSwitch(null, new Microsoft.Win32.SessionSwitchEventArgs(Microsoft.Win32.SessionSwitchReason.SessionUnlock));
+            bool early = ready.WaitOne(9000);
+            return "before 9 s: " + early + ", by 29 s: " + ready.WaitOne(20000);
+        }
+
+        [Fact]
+        public void TheStationNameEditorSetsTheNameThatImageFileNamesTake()
+        {
+            Assert.Equal("Desk 7|Desk 7", TestHost.InFreshDomain(EditTheStationName));
+        }
+
+        private static string EditTheStationName()
+        {
+            using (var editor = new WizzForms.Controls.EditNameStation())
+            {
+                editor.Show();
+                editor.Controls.OfType<TextBox>().Single().Text = "Desk 7";
+                ((Button)editor.AcceptButton).PerformClick();
+            }
+            return AssemblySettings.Default.NameStation + "|" + DalviVia.Utils.FileNameFormatter.NameStation;
         }
 
         [Fact]

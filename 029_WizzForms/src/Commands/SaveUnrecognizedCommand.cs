@@ -1,11 +1,11 @@
-using SELVARIA.MainWorkItemBase;
+using DalviVia.Configuration.WizzForms;
 using SELVARIA.UICommands;
 
 namespace WizzForms.Commands
 {
     /// <summary>
     /// Toggles keeping the text of scans that could not be recognised
-    /// (MainWorkItemBaseSettings.SaveUnrecognized).
+    /// (ExternalConfig.SaveUnrecognizedCard, which the scan handling reads).
     /// </summary>
     class SaveUnrecognizedCommand : CheckableCommand
     {
@@ -19,15 +19,13 @@ namespace WizzForms.Commands
         {
             _wi = wi;
             _text = "Save Unrecognized";
-            Checked = MainWorkItemBaseSettings.Default.SaveUnrecognized;
+            Checked = ExternalConfig.SaveUnrecognizedCard;
         }
 
         public override void Execute(object argument)
         {
-            var cfg = MainWorkItemBaseSettings.Default;
-            cfg.SaveUnrecognized = !cfg.SaveUnrecognized;
-            Checked = cfg.SaveUnrecognized;
-            cfg.Save();
+            ExternalConfig.SaveUnrecognizedCard = !ExternalConfig.SaveUnrecognizedCard;
+            Checked = ExternalConfig.SaveUnrecognizedCard;
         }
     }
 }
