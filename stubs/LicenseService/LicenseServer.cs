@@ -27,10 +27,12 @@ namespace DalviVia.LicenseService
     public static class LicenseServer
     {
         /// <summary>
-        /// Always the refusal: not registered, basic edition, no expiry.
+        /// Always the refusal: not registered, basic edition, no expiry. A licence key, where one
+        /// is sent, is traced with the computer id.
         /// </summary>
-        public static LicenseAnswer Check(string computerId)
+        public static LicenseAnswer Check(string computerId, string key = null)
         {
+            System.Diagnostics.Trace.WriteLine("Licence service: computer " + computerId + ", key " + (key ?? "none") + ": refused");
             return new LicenseAnswer { Registered = false, Edition = LicenseEdition.Basic, ExpirationDate = null };
         }
     }

@@ -470,6 +470,21 @@ namespace WizzForms.Tests.Selvaria
             }
         }
 
+        [Fact]
+        public void WithoutTheWindowsDeviceListThePortsAreListedWithoutDescriptionOrSiblingLoggedOnce()
+        {
+            string logs = TestHost.NewTempDirectory();
+            string[] ports = TestHost.InFreshDomain(folder =>
+            {
+                DalviVia.WF.Logging.GlobalLogger.Instance = new DalviVia.WF.Logging.SimpleFileLogger(folder);
+                global::Shared.SerialReader.GetAvailablePorts().ToList();
+                return global::Shared.SerialReader.GetAvailablePorts().Select(p => p.Name + "|" + p.Description + "|" + p.Sibling).ToArray();
+            }, logs);
+
+            Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().OrderBy(n => n).Select(n => n + "||"), ports);
+            Assert.Single(File.ReadAllLines(Directory.GetFiles(logs).Single()), l => l.Contains("[WRN]: SerialReader: the device list cannot be read"));
+        }
+
         private static ServerMessage Next(System.Collections.Concurrent.BlockingCollection<ServerMessage> messages)
         {
             ServerMessage message;

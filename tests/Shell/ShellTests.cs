@@ -388,7 +388,7 @@ namespace WizzForms.Tests.Shell
         }
 
         [Fact]
-        public void TheLicenceScreensShowTheTrialAndTheServiceRefusesTheRegistration()
+        public void TheLicenceScreensShowTheTrialAndTheServiceGetsTheKeyAndRefusesTheRegistration()
         {
             using (var trial = new TrialMessage("WizzForms", string.Format(WizzForms.Properties.Resources.EvalStartMessage2, 12, '\n')))
                 Assert.Contains("12", trial.Message);
@@ -396,7 +396,11 @@ namespace WizzForms.Tests.Shell
             {
                 Assert.Equal(WizzForms.Properties.Resources.Unregistered, registration.State);
                 Assert.False(registration.Register(""));
+                var service = new System.Diagnostics.TextWriterTraceListener(new StringWriter());
+                System.Diagnostics.Trace.Listeners.Add(service);
                 Assert.False(registration.Register("ABCD-EFGH-1234"));
+                System.Diagnostics.Trace.Listeners.Remove(service);
+                Assert.Contains("Licence service: computer " + DalviVia.LicenseManager.License.License.ComputerID + ", key ABCD-EFGH-1234: refused", service.Writer.ToString());
                 Assert.Contains("not accepted", registration.State);
             }
             string licence = Path.Combine(TestHost.NewTempDirectory(), "WizzForms.lic");

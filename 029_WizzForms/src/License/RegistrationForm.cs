@@ -65,7 +65,7 @@ namespace WizzForms.License
                 return false;
             }
 
-            LicenseAnswer answer = LicenseServer.Check(DalviVia.LicenseManager.License.License.ComputerID);
+            LicenseAnswer answer = LicenseServer.Check(DalviVia.LicenseManager.License.License.ComputerID, key);
             GlobalLogger.Instance.Info("Registration: the licence service answered registered=" + answer.Registered + ", edition=" + answer.Edition);
             _state.Text = answer.Registered
                 ? string.Format(Properties.Resources.Registered, Environment.UserName)

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
+using System.Management;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using SELVARIA.Shared;
 
@@ -35,12 +37,52 @@ namespace Shared
 
         public override bool IsAvailable => Port != null && Port.IsOpen;
 
+        private static bool _noDeviceListLogged;
+
         /// <summary>
-        /// The serial ports of the machine, by name.
+        /// The serial ports of the machine, by name, each with its device name and, as Sibling,
+        /// the device instance path of another interface of the same USB device (the E-Seek M280's
+        /// image device beside its serial port), from Windows' device list (WMI). Where that list
+        /// cannot be read (Mono), both stay empty, and that is logged once.
         /// </summary>
         public static IEnumerable<SerialPortInfo> GetAvailablePorts()
         {
-            return SerialPort.GetPortNames().Distinct().OrderBy(name => name).Select(name => new SerialPortInfo(name, string.Empty));
+            var devices = new List<string[]>();
+            try
+            {
+                using (var mos = new ManagementObjectSearcher(@"root\CIMV2", "SELECT Name, Description, PNPDeviceID FROM Win32_PnPEntity"))
+                {
+                    devices = mos.Get().Cast<ManagementBaseObject>().Select(mo => new[] { (string)mo["Name"] ?? "", (string)mo["Description"] ?? "", (string)mo["PNPDeviceID"] ?? "" }).ToList();
+                }
+            }
+            catch (Exception ex)
+            {
+                if (!_noDeviceListLogged)
+                {
+                    _noDeviceListLogged = true;
+                    DalviVia.WF.Logging.GlobalLogger.Instance.Warning("SerialReader: the device list cannot be read, the ports have no description or sibling: " + ex.Message);
+                }
+            }
+
+            return SerialPort.GetPortNames().Distinct().OrderBy(name => name).Select(name =>
+            {
+                var port = devices.FirstOrDefault(d => d[0].EndsWith("(" + name + ")"));
+                if (port == null)
+                {
+                    return new SerialPortInfo(name, string.Empty);
+                }
+                var sibling = devices.FirstOrDefault(d => d[2] != port[2] && UsbDevice(d[2]) == UsbDevice(port[2]));
+                return new SerialPortInfo(name, port[1], sibling?[2] ?? string.Empty);
+            });
+        }
+
+        /// <summary>
+        /// An interface's device instance path (USB\VID_v&amp;PID_p&amp;MI_nn\parent&amp;nnnn) without its
+        /// interface number, the same for every interface of one USB device; other paths as they are.
+        /// </summary>
+        private static string UsbDevice(string instancePath)
+        {
+            return Regex.Replace(instancePath, @"&MI_[0-9A-F]+(\\.+)&[0-9A-F]+$", "$1", RegexOptions.IgnoreCase);
         }
 
         public override void Dispose()
