@@ -50,7 +50,7 @@ namespace DalviVia.Readers.Core {
         }
 
         /// <summary>
-        /// Leaves RfidData and RfidDetected as they are. It refills RawImages with all six side
+        /// Clears the chip data too. It refills RawImages with all six side
         /// keys set to null. PrepareImages indexes every one of those keys, so it throws
         /// KeyNotFoundException unless Refresh ran first.
         /// </summary>
@@ -60,6 +60,8 @@ namespace DalviVia.Readers.Core {
             Barcode128 = null;
             Mrz = null;
             Swap = false;
+            RfidData = null;
+            RfidDetected = false;
             RawImages.Clear();
             foreach (ImagesType key in fullTypeCollection) {
                 RawImages.Add(key, null);

@@ -61,6 +61,28 @@ namespace WizzForms.Tests.PageReaderHost
         }
 
         [Fact]
+        public void AStartWithTheBarcodePlugInsOffEnablesThemAndAnswersConnected()
+        {
+            Assert.Equal(new[] { "connected PV40" }, OnGlass(glass => { File.Delete(Path.Combine(glass, "plugins.txt")); return Started(glass); }));
+        }
+
+        [Fact]
+        public void ThePassportsChipDataAreNotCarriedToTheNextDocument()
+        {
+            Assert.Equal(new[] { "connected PV40", "chip ERIKSSON, detected False", "chip none, detected False" }, OnGlass(glass => Started(glass, "passport", "card")));
+        }
+
+        [Fact]
+        public void StartsWithADocumentOnTheGlassGetTheConnectReply()
+        {
+            // The reply and the document's messages are written at once from two threads.
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(new[] { "connected PV40" }, OnGlass(glass => { PutOnGlass(glass, "passport"); return Started(glass); }));
+            }
+        }
+
+        [Fact]
         public void AZoneWithoutValidCheckDigitsParsesIntoNothingAndABlankOneIsAnOcrError()
         {
             Assert.Null(new MmmPageReaderResult(null).Parse());
@@ -295,6 +317,60 @@ namespace WizzForms.Tests.PageReaderHost
 
             seen.Add("exit: helper alive " + proc.IsAlive + ", restart asked " + restartAsked.WaitOne(500));
             return seen.ToArray();
+        }
+
+        /// <summary>
+        /// ReaderServer's Init and Connect to PV40-0001, then the documents put on the glass one
+        /// by one (a passport has a zone and a chip), each read before the next, then DeInit: the
+        /// reply and each scan's chip names.
+        /// </summary>
+        private static string[] Started(string glass, params string[] documents)
+        {
+            var seen = new List<string>();
+            var connected = new BlockingCollection<ReaderType>();
+            var scans = new BlockingCollection<ScanRawResult>();
+            var proc = new ProcessController(null);
+            Assert.True(proc.Init());
+            var receiver = new PipeDataReceiver { OnReadyConnected = connected.Add, OnScan = scans.Add };
+            var commander = new PipeCommandSender();
+            try
+            {
+                var r0 = receiver.InitAsync();
+                var r1 = commander.InitAsync();
+                Assert.True(r0.Wait(20000) && r1.Wait(20000) && receiver.Connected && commander.Connected, "the helper did not connect to both pipes");
+                commander.Execute("ConnectReader", "PV40-0001");
+                seen.Add(connected.TryTake(out ReaderType reader, 10000) ? "connected " + reader : "no reply");
+                foreach (string document in documents)
+                {
+                    PutOnGlass(glass, document);
+                    Assert.True(scans.TryTake(out ScanRawResult scan, 20000), "no scan");
+                    seen.Add("chip " + (scan.RfidData == null ? "none" : string.Join(" ", scan.RfidData.Properties.Values)) + ", detected " + scan.RfidDetected);
+                }
+            }
+            finally
+            {
+                receiver.Dispose();
+                proc.UnsubscribeOnExit();
+                commander.Execute("Exit");
+                proc.Dispose();
+                commander.Dispose();
+            }
+
+            return seen.ToArray();
+        }
+
+        private static void PutOnGlass(string glass, string name)
+        {
+            string document = Path.Combine(glass, name);
+            Directory.CreateDirectory(document);
+            SaveImage(Path.Combine(document, "visible_front.png"));
+            if (name == "passport")
+            {
+                File.WriteAllLines(Path.Combine(document, "mrz.txt"), Passport);
+                File.WriteAllText(Path.Combine(document, "rf.txt"), "DT_RF_LASTNAME=ERIKSSON\n");
+            }
+
+            File.WriteAllText(Path.Combine(document, "ready"), string.Empty);
         }
 
         /// <summary>ReaderServer's InitProcess, then the helper is killed from outside.</summary>

@@ -40,7 +40,7 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.ReaderSdk
                 ErrorHandler.NonCriticalError(err, "LoadPlugin: " + pluginName + " - Error in EnablePlugin");
                 return false;
             }
-            return enabled;
+            return true;
         }
 
         /// <summary>

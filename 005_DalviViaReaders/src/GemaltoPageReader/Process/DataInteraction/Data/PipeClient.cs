@@ -17,6 +17,7 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.DataInteraction.Data
 
         private NamedPipeClientStream _pipe;
         private StreamWriter _swriter;
+        private readonly object _writeLock = new object();
 
         public bool Connected => _pipe?.IsConnected ?? false;
 
@@ -91,7 +92,8 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.DataInteraction.Data
             {
                 // Before a connection exists _swriter is null, so the line is dropped.
                 // _pipe.WaitForPipeDrain then throws, and that is logged.
-                _swriter?.WriteLine(txt);
+                // The connect task and the SDK's thread write at once; one line is written at a time.
+                lock (_writeLock) _swriter?.WriteLine(txt);
                 // Blocks until the reader side has consumed the bytes, so a stalled reader stalls
                 // the caller.
                 _pipe.WaitForPipeDrain();
