@@ -57,7 +57,7 @@ namespace READERDEMO
 		RPRM_Light_White_Special = 0x00400000,
 
 		// Names 015 RegulaCardReader uses for its three page images: the full-page infrared light
-		// (its Front image), the front infrared light (FrontIr) and the ultraviolet light (FrontUv).
+		// (its Normal image), the front infrared light (Ir) and the ultraviolet light (Uv).
 		RPRM_Lights_IR_Full_Page = RPRM_Light_IR_Full,
 		RPRM_Lights_IR = RPRM_Light_IR_Front,
 		RPRM_Lights_UV_Vector = RPRM_Light_UV

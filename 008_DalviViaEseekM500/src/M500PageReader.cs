@@ -96,7 +96,7 @@ namespace DalviVia.EseekM500
                 return;
             }
             mrzImageProcessor = new MrzImageProcessor();
-            _scanProcessor = new ScanProcessor(ReaderType.Eseek, fireLoaded)
+            _scanProcessor = new ScanProcessor(ReaderType.M500, fireLoaded)
             {
                 validator = ValidationContainer.Instance.ExternalValidation,
                 IsTwoSidesReader = true
@@ -252,7 +252,7 @@ namespace DalviVia.EseekM500
             GlobalLogger.Instance.Info("M500:Document In");
             // A fresh ScanResult per insertion; the image and barcode handlers write into it, so a
             // data event before the first card-in finds it null.
-            _currentScan = new ScanResult(ReaderType.Eseek);
+            _currentScan = new ScanResult(ReaderType.M500);
             _scanProcessor?.Refresh();
         }
 
@@ -293,11 +293,11 @@ namespace DalviVia.EseekM500
         {
             // The front and back IR and UV images are taken from the Rt and Lt buffers of the
             // device.
-            StoreImage(ImagesType.VisFront, m500.m_Images.m_RgbFrBmp);
-            StoreImage(ImagesType.VisBack, m500.m_Images.m_RgbBkBmp);
-            StoreImage(ImagesType.IrFront, m500.m_Images.m_IrRtBmp);
+            StoreImage(ImagesType.Normal, m500.m_Images.m_RgbFrBmp);
+            StoreImage(ImagesType.NormalBack, m500.m_Images.m_RgbBkBmp);
+            StoreImage(ImagesType.Ir, m500.m_Images.m_IrRtBmp);
             StoreImage(ImagesType.IrBack, m500.m_Images.m_IrLtBmp);
-            StoreImage(ImagesType.UvFront, m500.m_Images.m_UvRtBmp);
+            StoreImage(ImagesType.Uv, m500.m_Images.m_UvRtBmp);
             StoreImage(ImagesType.UvBack, m500.m_Images.m_UvLtBmp);
         }
 
@@ -544,7 +544,7 @@ namespace DalviVia.EseekM500
         {
             // UV images are skipped for MRZ search, and once one image gives an MRZ the later ones
             // are not searched.
-            if (key == ImagesType.UvFront || key == ImagesType.UvBack || _currentScan.IsMrzResult)
+            if (key == ImagesType.Uv || key == ImagesType.UvBack || _currentScan.IsMrzResult)
             {
                 return;
             }

@@ -41,10 +41,10 @@ namespace DalviVia.Readers.Gemalto.Utils
         public static ReaderType GetReaderBySerialNumber(string serial)
         {
             if (string.IsNullOrEmpty(serial))
-                return ReaderType.UNDEFINED;
+                return ReaderType.Unknown;
 
             if (serial == "Auto")
-                return ReaderType.AUTO;
+                return ReaderType.AutoSelectedGemalto;
 
             // Checks run in order and the first matching prefix wins; a serial starting with any
             // other prefix falls through to detection.

@@ -127,20 +127,20 @@ namespace DalviVia.InternalValidation
         {
             switch (imgType)
             {
-                case ImagesType.RearFullUV:
-                    return ImageType.BackDocumentUV;
-                case ImagesType.RearFullIR:
-                    return ImageType.BackDocumentIR;
-                case ImagesType.RearFullAggregatedImage:
-                    return ImageType.BackDocument;
-                case ImagesType.FullImage:
-                    return ImageType.FrontDocument;
-                case ImagesType.FullIR:
-                    return ImageType.FrontDocumentIR;
-                case ImagesType.FullUV:
-                    return ImageType.FrontDocumentUV;
-                case ImagesType.Portrait:
-                    return ImageType.Portrait;
+                case ImagesType.UvBack:
+                    return ImageType.UVBack;
+                case ImagesType.IrBack:
+                    return ImageType.IRBack;
+                case ImagesType.NormalBack:
+                    return ImageType.ColorBack;
+                case ImagesType.Normal:
+                    return ImageType.ColorFront;
+                case ImagesType.Ir:
+                    return ImageType.IRFront;
+                case ImagesType.Uv:
+                    return ImageType.UVFront;
+                case ImagesType.Face:
+                    return ImageType.Face;
                 default:
                     // Barcode and other unlisted kinds have no ImageType and land here.
                     throw new ArgumentException();
@@ -151,22 +151,22 @@ namespace DalviVia.InternalValidation
         {
             switch (imgType)
             {
-                case ImageType.BackDocument:
-                    return ImagesType.RearFullAggregatedImage;
-                case ImageType.FrontDocument:
-                    return ImagesType.FullImage;
-                case ImageType.BackDocumentUV:
-                    return ImagesType.RearFullUV;
-                case ImageType.FrontDocumentUV:
-                    return ImagesType.FullUV;
-                case ImageType.BackDocumentIR:
-                    return ImagesType.RearFullIR;
-                case ImageType.FrontDocumentIR:
-                    return ImagesType.FullIR;
+                case ImageType.ColorBack:
+                    return ImagesType.NormalBack;
+                case ImageType.ColorFront:
+                    return ImagesType.Normal;
+                case ImageType.UVBack:
+                    return ImagesType.UvBack;
+                case ImageType.UVFront:
+                    return ImagesType.Uv;
+                case ImageType.IRBack:
+                    return ImagesType.IrBack;
+                case ImageType.IRFront:
+                    return ImagesType.Ir;
                 case ImageType.PDF:
                     return ImagesType.MainBarcode;
-                case ImageType.Portrait:
-                    return ImagesType.Portrait;
+                case ImageType.Face:
+                    return ImagesType.Face;
                 case ImageType.Raw2D:
                     return ImagesType.Barcode2D;
                 default:
@@ -244,13 +244,13 @@ namespace DalviVia.InternalValidation
         {
             switch (imgType)
             {
-                case ImageType.BackDocument:
-                case ImageType.BackDocumentUV:
-                case ImageType.BackDocumentIR:
+                case ImageType.ColorBack:
+                case ImageType.UVBack:
+                case ImageType.IRBack:
                     return " back ";
-                case ImageType.FrontDocument:
-                case ImageType.FrontDocumentUV:
-                case ImageType.FrontDocumentIR:
+                case ImageType.ColorFront:
+                case ImageType.UVFront:
+                case ImageType.IRFront:
                     return " front ";
                 default:
                     return " ";

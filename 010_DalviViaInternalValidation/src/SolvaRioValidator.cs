@@ -317,7 +317,7 @@ namespace DalviVia.InternalValidation
                     // photo; the chip data is sent as JSON too.
                     if (this._rfid.Files.Any(x => x.Key.Contains(".jpg")))
                     {
-                        scanResult.ScannedImages.Add(ImageType.ChipPhoto, this._rfid.Files.First(x => x.Key.Contains(".jpg")).Value);
+                        scanResult.ScannedImages.Add(ImageType.RfidFace, this._rfid.Files.First(x => x.Key.Contains(".jpg")).Value);
                     }
                 }
 

@@ -211,10 +211,10 @@ namespace DalviVia.InternalValidation
             // rather than replaced.
             tRes.AdditionalData ??= new Dictionary<string, object>();
 
-            if (_response.Document.AvailableSources!= null && _response.Document.AvailableSources.Contains(DataSource.OCR))
+            if (_response.Document.AvailableSources!= null && _response.Document.AvailableSources.Contains(DataSource.Ocr))
             {
                 tRes.AdditionalData["Veridocs_CrossMatch_AddInfo"] =
-                    _response.Document.DocumentDetails[DataSource.OCR].EndorsementsCode;
+                    _response.Document.DocumentDetails[DataSource.Ocr].EndorsementsCode;
             }
             // The color image becomes the test's original image; when absent, TryGetValue leaves
             // the field at its default.
@@ -236,7 +236,7 @@ namespace DalviVia.InternalValidation
             }
         }
 
-        private void SetOcrInfo(ValidationTestResult tRes, DataSource dataSource = DataSource.OCR)
+        private void SetOcrInfo(ValidationTestResult tRes, DataSource dataSource = DataSource.Ocr)
         {
             var crossMatchResults = new List<CrossMatchResult>();
             if (_response.Document.Numbers != null && _response.Document.Numbers.ContainsKey(dataSource))

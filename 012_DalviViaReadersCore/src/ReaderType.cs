@@ -21,14 +21,6 @@ namespace DalviVia.Readers.Core
         Regula,
         DalviViaDemoReader,
 
-        // Names other parts use for the values above: the page-reader host's "no reader", the
-        // Regula and E-Seek M500 plug-ins, and the Gemalto serial-number detection.
-        RT_NONE = None,
-        RegulaReader = Regula,
-        Eseek = M500,
-        UNDEFINED = Unknown,
-        AUTO = AutoSelectedGemalto,
-
         // Gemalto page-reader models (by serial number) and SDK reader families (calibration).
         PV40 = 15,
         PV50C,

@@ -39,7 +39,7 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
         /// </summary>
         private const int pipeConnectTimeout = 20000;
 
-        private ReaderType _connectedReader = ReaderType.RT_NONE;
+        private ReaderType _connectedReader = ReaderType.None;
 
         public override string ID => throw new NotSupportedException();
 
@@ -56,12 +56,12 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
         /// </summary>
         private readonly ImagesType[] fullTypeCollection =
         {
-                ImagesType.IT_WHITE_FULL,
-                ImagesType.IT_WHITE_MANUAL_SNAP_SHOT,
-                ImagesType.IT_GREY_3000_FULL,
-                ImagesType.IT_GREY_3000_MANUAL_SNAP_SHOT,
-                ImagesType.IT_GREY_4000_FULL,
-                ImagesType.IT_GREY_4000_MANUAL_SNAP_SHOT,
+                ImagesType.Ir,
+                ImagesType.IrBack,
+                ImagesType.Uv,
+                ImagesType.UvBack,
+                ImagesType.Normal,
+                ImagesType.NormalBack,
                 ImagesType.IT_GREEN_FIELD
             };
 
@@ -269,8 +269,8 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
 
             SetListImages(scan, rawScan);
 
-            // The reader counts as two-sided when both grey 4000 images are present in the scan.
-            _scanProcessor.IsTwoSidesReader = (rawScan.RawImages.ContainsKey(ImagesType.IT_GREY_4000_FULL)) && (rawScan.RawImages.ContainsKey(ImagesType.IT_GREY_4000_MANUAL_SNAP_SHOT));
+            // The reader counts as two-sided when both visible images (front and back) are present.
+            _scanProcessor.IsTwoSidesReader = (rawScan.RawImages.ContainsKey(ImagesType.Normal)) && (rawScan.RawImages.ContainsKey(ImagesType.NormalBack));
             _scanProcessor.HandleResult(scan);
             // Tells the helper the document has been handled so it can accept the next one.
             ReleaseDocument();
@@ -282,7 +282,7 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
             {
                 if (!rawScan.RawImages.ContainsKey(fulltype))
                     scan.Images.Remove(fulltype);
-                else if ((fulltype == ImagesType.IT_GREY_4000_FULL) || (fulltype == ImagesType.IT_GREY_4000_MANUAL_SNAP_SHOT))
+                else if ((fulltype == ImagesType.Normal) || (fulltype == ImagesType.NormalBack))
                     scan.Images[fulltype] = rawScan.RawImages[fulltype].ImageData;
                 else
                     scan.Images[fulltype] = rawScan.RawImages[fulltype].ImageData;
@@ -318,14 +318,14 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
 
             // Reset before sending, so an earlier signal cannot end the wait early.
             _waitForResponce.Reset();
-            _connectedReader = ReaderType.RT_NONE;
+            _connectedReader = ReaderType.None;
             _commander.Execute("ConnectReader", readerSerialNumber);
 
             GlobalLogger.Instance.Info("GemaltoReaderServer: Connect to s/n: " + readerSerialNumber);
             var result = _waitForResponce.WaitOne(pipeConnectTimeout);
-            // Needs both the signal and a reader other than RT_NONE. A timeout leaves
-            // _connectedReader at RT_NONE.
-            Enabled = (_connectedReader != ReaderType.RT_NONE) && result;
+            // Needs both the signal and a reader other than None. A timeout leaves
+            // _connectedReader at None.
+            Enabled = (_connectedReader != ReaderType.None) && result;
             GlobalLogger.Instance.Info($"{logPfx}: Connected reader: {_connectedReader}; Success: {Enabled}; Timeout 20s: {result}");
             if (Enabled)
             {

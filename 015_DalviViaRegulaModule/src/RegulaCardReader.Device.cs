@@ -30,7 +30,7 @@ namespace DalviVia.RegulaModule
         private void Initialize(Action<object> fireLoaded)
         {
             OcrImages = new Dictionary<ImagesType, byte[]>();
-            _currenScan = new ScanResult(ReaderType.RegulaReader);
+            _currenScan = new ScanResult(ReaderType.Regula);
             try
             {
                 m_RegulaReader = (READERDEMO.RegulaReader)Interaction.CreateObject(RegulaProgId);
@@ -50,7 +50,7 @@ namespace DalviVia.RegulaModule
             }
 
             IsRealReader = m_RegulaReader.IsDeviceReady;
-            _scanProcessor = new ScanProcessor(ReaderType.RegulaReader, fireLoaded);
+            _scanProcessor = new ScanProcessor(ReaderType.Regula, fireLoaded);
             Enabled = true;
             GlobalLogger.Instance.Info(IsRealReader ? "Regula: the document reader is ready." : "Regula: no device; images only.");
         }

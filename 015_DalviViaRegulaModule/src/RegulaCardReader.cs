@@ -166,7 +166,7 @@ namespace DalviVia.RegulaModule
             if (!OcrModeFor3M)
             {
                 _scanProcessor.Refresh();
-                _currenScan = new ScanResult(ReaderType.RegulaReader);
+                _currenScan = new ScanResult(ReaderType.Regula);
             }
         }
 
@@ -461,7 +461,7 @@ namespace DalviVia.RegulaModule
                 var visualImg = m_RegulaReader.GetReaderFileImageByLightIndex((int)eRPRM_Lights.RPRM_Lights_IR_Full_Page);
                 if (CheckImage(visualImg))
                 {
-                    _currenScan.Images[ImagesType.Front] = (Byte[])visualImg;
+                    _currenScan.Images[ImagesType.Normal] = (Byte[])visualImg;
                 }
             }
             if (_pageCfg.IrImage)
@@ -469,7 +469,7 @@ namespace DalviVia.RegulaModule
                 var irImg = m_RegulaReader.GetReaderFileImageByLightIndex((int)eRPRM_Lights.RPRM_Lights_IR);
                 if (CheckImage(irImg))
                 {
-                    _currenScan.Images[ImagesType.FrontIr] = (Byte[])irImg;
+                    _currenScan.Images[ImagesType.Ir] = (Byte[])irImg;
                 }
             }
             if (_pageCfg.UvImage)
@@ -477,7 +477,7 @@ namespace DalviVia.RegulaModule
                 var uvImg = m_RegulaReader.GetReaderFileImageByLightIndex((int)eRPRM_Lights.RPRM_Lights_UV_Vector);
                 if (CheckImage(uvImg))
                 {
-                    _currenScan.Images[ImagesType.FrontUv] = (Byte[])uvImg;
+                    _currenScan.Images[ImagesType.Uv] = (Byte[])uvImg;
                 }
             }
         }
@@ -533,7 +533,7 @@ namespace DalviVia.RegulaModule
             get
             {
                 return OcrImages != null &&
-                    OcrImages.ContainsKey(ImagesType.Front) && OcrImages.ContainsKey(ImagesType.Back);
+                    OcrImages.ContainsKey(ImagesType.Normal) && OcrImages.ContainsKey(ImagesType.NormalBack);
             }
         }
 
@@ -550,7 +550,7 @@ namespace DalviVia.RegulaModule
             _scanProcessor.HandleResult(_currenScan);
             m_RegulaReader.ClearResults();
             _scanProcessor.Refresh();
-            _currenScan = new ScanResult(ReaderType.RegulaReader);
+            _currenScan = new ScanResult(ReaderType.Regula);
             OcrImages.Clear();
         }
 
@@ -576,12 +576,12 @@ namespace DalviVia.RegulaModule
                 m_RegulaReader.ClearResults();
                 OcrModeFor3M = true;
                 NotificationManager.Instance.NotifyInfo("OCR module recieved data from FRONT side.", "Image Processing");
-                if (OcrImages.ContainsKey(ImagesType.Front))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR_Full_Page, OcrImages[ImagesType.Front]);
-                if (OcrImages.ContainsKey(ImagesType.FrontIr))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR, OcrImages[ImagesType.FrontIr]);
-                if (OcrImages.ContainsKey(ImagesType.FrontUv))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_UV_Vector, OcrImages[ImagesType.FrontUv]);
+                if (OcrImages.ContainsKey(ImagesType.Normal))
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR_Full_Page, OcrImages[ImagesType.Normal]);
+                if (OcrImages.ContainsKey(ImagesType.Ir))
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR, OcrImages[ImagesType.Ir]);
+                if (OcrImages.ContainsKey(ImagesType.Uv))
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_UV_Vector, OcrImages[ImagesType.Uv]);
                 DoOcrProcess();
             }
             catch (Exception ex)
@@ -598,12 +598,12 @@ namespace DalviVia.RegulaModule
                 m_RegulaReader.ClearResults();
                 OcrModeFor3M = true;
                 NotificationManager.Instance.NotifyInfo("OCR module recieved data from BACK side.", "Image Processing");
-                if (OcrImages.ContainsKey(ImagesType.Back))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR_Full_Page, OcrImages[ImagesType.Back]);
-                if (OcrImages.ContainsKey(ImagesType.BackIr))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR, OcrImages[ImagesType.BackIr]);
-                if (OcrImages.ContainsKey(ImagesType.BackUv))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_UV_Vector, OcrImages[ImagesType.BackUv]);
+                if (OcrImages.ContainsKey(ImagesType.NormalBack))
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR_Full_Page, OcrImages[ImagesType.NormalBack]);
+                if (OcrImages.ContainsKey(ImagesType.IrBack))
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR, OcrImages[ImagesType.IrBack]);
+                if (OcrImages.ContainsKey(ImagesType.UvBack))
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_UV_Vector, OcrImages[ImagesType.UvBack]);
                 DoOcrProcess();
             }
             catch (Exception ex)

@@ -1,7 +1,7 @@
 namespace SolvaRio.Authentication
 {
     /// <summary>
-    /// Where a value of the document model was read. OCR is the program's spelling of Ocr.
+    /// Where a value of the document model was read.
     /// </summary>
     public enum DataSource
     {
@@ -11,6 +11,5 @@ namespace SolvaRio.Authentication
         MagStripe = 3,
         Ocr = 4,
         IROcr = 5,
-        OCR = Ocr,
     }
 }

@@ -1,10 +1,7 @@
 namespace SolvaRio.Authentication
 {
     /// <summary>
-    /// Kinds of image sent to and returned by the engine. Two naming sets stand side by side: the
-    /// engine's own (ColorFront, UVFront, ...) and the one the program uses (FrontDocument,
-    /// FrontDocumentUV, ...). A program name that means the same image is an alias with the same
-    /// value, so that ProcessedInfo.GetImageDetails and GetDescription answer for both. The values
+    /// Kinds of image sent to and returned by the engine, by the engine's own names. The values
     /// travel over the pipe (as names when they are dictionary keys), so they never change.
     /// </summary>
     public enum ImageType
@@ -47,23 +44,5 @@ namespace SolvaRio.Authentication
         /// The colour image a cross-match is shown on.
         /// </summary>
         Color = 18,
-
-        FrontDocument = ColorFront,
-        BackDocument = ColorBack,
-        FrontDocumentUV = UVFront,
-        BackDocumentUV = UVBack,
-        FrontDocumentIR = IRFront,
-        BackDocumentIR = IRBack,
-
-        /// <summary>
-        /// The portrait the reader cut out: its face image (as ImagesType.Portrait is
-        /// ImagesType.Face on the reader's side).
-        /// </summary>
-        Portrait = Face,
-
-        /// <summary>
-        /// The photo file read from the RFID chip: the RFID face.
-        /// </summary>
-        ChipPhoto = RfidFace,
     }
 }

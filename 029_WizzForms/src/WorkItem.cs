@@ -386,7 +386,7 @@ namespace WizzForms
                 // Credit card scans are handed to the open credit card window before any age
                 // check, output or validation; the early return also skips the timer restart and
                 // the trial counter below.
-                if (CardSubmitController.isActive && card.DataType == TypeScan.CC)
+                if (CardSubmitController.isActive && card.DataType == TypeScan.CreditCard)
                 {
                     GlobalLogger.Instance.Info("WorkItem.OnCardCreated() - CC Interface is Active and Type is CC");
                     LoadedToCreditCardInt(card);
@@ -395,7 +395,7 @@ namespace WizzForms
 
                 // Credit card scans never replace the stored card, so the credit card window
                 // opened with ID pre-fill always gets the last identity document.
-                if (card.DataType != TypeScan.CC)
+                if (card.DataType != TypeScan.CreditCard)
                 {
                     previousCard = card;
                 }

@@ -8,6 +8,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using DalviVia.InternalValidation;
 using DalviVia.Readers.Core;
@@ -16,6 +17,7 @@ using SolvaRio.Authentication;
 using SolvaRio.Authentication.Enums;
 using SolvaRio.Authentication.SDK;
 using SolvaRio.Authentication.SDK.Communication;
+using SolvaRio.Authentication.SDK.Memory;
 using Xunit;
 
 using ReaderScanResult = DalviVia.Readers.Core.ScanResult;
@@ -135,7 +137,7 @@ namespace WizzForms.Tests.Authentication
 
                 var request = new AuthenticationRequest
                 {
-                    Scan = new ScanResult { ScannedImages = new Dictionary<ImageType, byte[]> { [ImageType.FrontDocument] = new byte[200000] } }
+                    Scan = new ScanResult { ScannedImages = new Dictionary<ImageType, byte[]> { [ImageType.ColorFront] = new byte[200000] } }
                 };
                 var response = await Within(service.ProcessAsync(request));
                 Assert.Equal(request.Id, response.Id);
@@ -218,7 +220,7 @@ namespace WizzForms.Tests.Authentication
             {
                 Name = "UV Front", Description = "UV pattern", Response = "found", Type = AuthenticationTestType.UVFluorescence, TestStatus = TestStatus.Passed,
                 Order = 5, Confidence = 90, Parent = uvGeneral,
-                ImageData = new ImageAuthenticationData { ImageType = ImageType.FrontDocumentUV, Frame = new ImageFrame(10, 10, 20, 10), ReferenceImage = new byte[] { 7 } }
+                ImageData = new ImageAuthenticationData { ImageType = ImageType.UVFront, Frame = new ImageFrame(10, 10, 20, 10), ReferenceImage = new byte[] { 7 } }
             };
             var crossMatch = new AuthenticationTestResult
             {
@@ -238,7 +240,7 @@ namespace WizzForms.Tests.Authentication
             var uv = tests[0];
             Assert.Equal(("UV Front", "UV pattern", "found", "UV", ValidationResultCode.Passed, ValidationEngine.Readers, 5), (uv.Name, uv.Description, uv.ResultInfo, uv.Type, uv.CodeResult, uv.ValidationSource, uv.OrdinalNo));
             Assert.Equal(ValidationResultCode.Failed, uv.Parent.CodeResult);
-            Assert.Equal(ImagesType.FullUV, uv.ScanType);
+            Assert.Equal(ImagesType.Uv, uv.ScanType);
             Assert.Equal((byte)2, uv.AdditionalData["Orientation"]);
             Assert.Equal(new Rectangle(10, 10, 20, 10), uv.ImageRectangle);
             using (var cropped = new Bitmap(new MemoryStream(uv.ScanImageCropped)))
@@ -258,16 +260,16 @@ namespace WizzForms.Tests.Authentication
         {
             var document = new DocumentModel
             {
-                DocumentTypes = new Dictionary<DataSource, string> { [DataSource.OCR] = "DL" },
-                Numbers = new Dictionary<DataSource, string> { [DataSource.OCR] = "D1234567" },
-                DocumentDetails = new Dictionary<DataSource, DocumentDetails> { [DataSource.OCR] = new DocumentDetails { EndorsementsCode = "NONE" } }
+                DocumentTypes = new Dictionary<DataSource, string> { [DataSource.Ocr] = "DL" },
+                Numbers = new Dictionary<DataSource, string> { [DataSource.Ocr] = "D1234567" },
+                DocumentDetails = new Dictionary<DataSource, DocumentDetails> { [DataSource.Ocr] = new DocumentDetails { EndorsementsCode = "NONE" } }
             };
             var failedCompare = new AuthenticationTestResult { Name = "Id Compare", Type = AuthenticationTestType.IdCompare, TestStatus = TestStatus.Failed };
 
             var warned = await Within(new ValidationState(Task.FromResult(Response(new[] { failedCompare }, document))).GetTests());
             var warning = warned.Last();
             Assert.Equal(("Cross Validation", ValidationResultCode.Warning, 72, "OtherValidation"), (warning.Name, warning.CodeResult, warning.OrdinalNo, warning.Type));
-            Assert.Equal(("Member ID", "D1234567"), (warning.DocumentModelResults.Single().FieldName, warning.DocumentModelResults.Single().Value1));
+            Assert.Equal(("Member ID", "Ocr", "D1234567"), (warning.DocumentModelResults.Single().FieldName, warning.DocumentModelResults.Single().Source1, warning.DocumentModelResults.Single().Value1));
             Assert.Equal("NONE", warning.AdditionalData["Veridocs_CrossMatch_AddInfo"]);
 
             var passedCompare = new AuthenticationTestResult { Name = "Id Compare", Type = AuthenticationTestType.IdCompare, TestStatus = TestStatus.Passed };
@@ -281,9 +283,9 @@ namespace WizzForms.Tests.Authentication
             {
                 Document = new DocumentModel
                 {
-                    AvailableSources = new HashSet<DataSource> { DataSource.OCR, DataSource.MRZ, DataSource.PDF417 },
-                    Numbers = new Dictionary<DataSource, string> { [DataSource.OCR] = "O1", [DataSource.MRZ] = "M1", [DataSource.PDF417] = "P1" },
-                    Names = new Dictionary<DataSource, Name> { [DataSource.OCR] = new Name { LastName = "OCR" }, [DataSource.MRZ] = new Name { LastName = "ERIKSSON", NameSuffix = "JR", MiddleName = "MARIA" } },
+                    AvailableSources = new HashSet<DataSource> { DataSource.Ocr, DataSource.MRZ, DataSource.PDF417 },
+                    Numbers = new Dictionary<DataSource, string> { [DataSource.Ocr] = "O1", [DataSource.MRZ] = "M1", [DataSource.PDF417] = "P1" },
+                    Names = new Dictionary<DataSource, Name> { [DataSource.Ocr] = new Name { LastName = "OCR" }, [DataSource.MRZ] = new Name { LastName = "ERIKSSON", NameSuffix = "JR", MiddleName = "MARIA" } },
                     DocumentTypes = new Dictionary<DataSource, string> { [DataSource.Ocr] = "DL" },
                     Addresses = new Dictionary<DataSource, Address> { [DataSource.Rfid] = new Address { City = "Nowhere" } }
                 }
@@ -302,13 +304,13 @@ namespace WizzForms.Tests.Authentication
             var images = Converter.ConvertImages(new Dictionary<ImagesType, byte[]>
             {
                 [ImagesType.Normal] = new byte[] { 1 }, [ImagesType.NormalBack] = new byte[] { 2 }, [ImagesType.Uv] = new byte[] { 3 },
-                [ImagesType.UvBack] = new byte[] { 4 }, [ImagesType.Ir] = new byte[] { 5 }, [ImagesType.IrBack] = null, [ImagesType.Portrait] = new byte[] { 6 }
+                [ImagesType.UvBack] = new byte[] { 4 }, [ImagesType.Ir] = new byte[] { 5 }, [ImagesType.IrBack] = null, [ImagesType.Face] = new byte[] { 6 }
             });
             Assert.Equal(new[] { ImageType.ColorFront, ImageType.ColorBack, ImageType.UVFront, ImageType.UVBack, ImageType.IRFront, ImageType.Face }, images.Keys.ToArray());
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, images.Values.Select(x => x[0]).ToArray());
 
-            Assert.Equal(new[] { ImagesType.FullImage, ImagesType.RearFullIR, ImagesType.MainBarcode, ImagesType.Barcode2D },
-                new[] { ImageType.FrontDocument, ImageType.IRBack, ImageType.PDF, ImageType.Raw2D }.Select(Converter.ConvertImageType).ToArray());
+            Assert.Equal(new[] { ImagesType.Normal, ImagesType.IrBack, ImagesType.MainBarcode, ImagesType.Barcode2D },
+                new[] { ImageType.ColorFront, ImageType.IRBack, ImageType.PDF, ImageType.Raw2D }.Select(Converter.ConvertImageType).ToArray());
             Assert.Throws<ArgumentException>(() => Converter.ConvertImageType(ImageType.Color));
 
             Assert.Equal(new[] { ValidationResultCode.Passed, ValidationResultCode.Failed, ValidationResultCode.NotAvailable, ValidationResultCode.Inconclusive, ValidationResultCode.Error },
@@ -319,6 +321,14 @@ namespace WizzForms.Tests.Authentication
                 new[] { AuthenticationTestType.UVFluorescence, AuthenticationTestType.IRFluorescence, AuthenticationTestType.VoidPattern, AuthenticationTestType.DocumentCrossmatch, AuthenticationTestType.InvalidData, AuthenticationTestType.TemplateMatch }.Select(Converter.ConvertTestType).ToArray());
             Assert.Equal(AuthenticationTestType.TemplateMatch, (AuthenticationTestType)Test.Tests[TestConst.TemplateMatch].Code);
             Assert.Contains("Template Match", Test.Tests[TestConst.TemplateMatch].Name);
+        }
+
+        [Fact]
+        public void TheRequestSentToTheHostNamesTheImagesByTheEnginesNames()
+        {
+            var scan = new ScanResult { ScannedImages = Converter.ConvertImages(new Dictionary<ImagesType, byte[]> { [ImagesType.NormalBack] = new byte[] { 1 }, [ImagesType.Uv] = new byte[] { 2 } }) };
+
+            Assert.Contains("\"ScannedImages\":{\"ColorBack\":\"AQ==\",\"UVFront\":\"Ag==\"}", Encoding.UTF8.GetString(ObjectSerializer.Serialize(scan)));
         }
 
         private static Dictionary<ImagesType, RawImage> PageImages()

@@ -180,6 +180,24 @@ namespace WizzForms.Tests.CardOutput
         }
 
         [Fact]
+        public void ComWriter_WritesACreditCardScanAsCreditCard()
+        {
+            var cfg = ComWriterSettings.Default;
+            var fields = cfg.Fields;
+            var card = NewCard();
+            card.DataType = TypeScan.CreditCard;
+            try
+            {
+                cfg.Fields = "DataType,Number";
+                Assert.Equal("CreditCard,D1234567\r\n", ComWriterService.BuildText(card, cfg));
+            }
+            finally
+            {
+                cfg.Fields = fields;
+            }
+        }
+
+        [Fact]
         public void Database_CheckFailsCleanlyWithoutServer()
         {
             StoreSettings.Default.DataSource = "127.0.0.1,1";

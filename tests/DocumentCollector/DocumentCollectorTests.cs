@@ -30,10 +30,11 @@ namespace WizzForms.Tests.DocumentCollector
         [Fact]
         public void AScanIsPackedEncryptedAndUploadedAndTheServiceReferenceIdIsReturned()
         {
-            var scan = new ScanResult(ReaderType.AT10k) { Mrz = "P<UTOERIKSSON<<ANNA<MARIA", Pdf417 = "@ANSI 636000", ReaderSerialNumber = "SN-42" };
-            byte[] front = { 0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9 }, back = { 0xFF, 0xD8, 4, 5, 0xFF, 0xD9 };
+            var scan = new ScanResult(ReaderType.M500) { Mrz = "P<UTOERIKSSON<<ANNA<MARIA", Pdf417 = "@ANSI 636000", ReaderSerialNumber = "SN-42" };
+            byte[] front = { 0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9 }, back = { 0xFF, 0xD8, 4, 5, 0xFF, 0xD9 }, ir = { 0xFF, 0xD8, 6, 0xFF, 0xD9 };
             scan.Images[ImagesType.Normal] = front;
             scan.Images[ImagesType.NormalBack] = back;
+            scan.Images[ImagesType.Ir] = ir;
 
             using (var service = new StandIn())
             {
@@ -44,13 +45,14 @@ namespace WizzForms.Tests.DocumentCollector
                 Assert.Equal("WizzForms Desktop", (string)JObject.Parse(File.ReadAllText(Path.Combine(service.Folder, id, "request.json")))["productName"]);
 
                 var entries = Unpack(File.ReadAllBytes(Path.Combine(service.Folder, id, "package.bin")));
-                Assert.Equal(Sorted("Info.txt", "MrzRawData.txt", ImagesType.Normal + ".jpg", ImagesType.NormalBack + ".jpg", "Pdf417RawData.txt", "ReaderType.txt"), Sorted(entries.Keys.ToArray()));
+                Assert.Equal(Sorted("Info.txt", "Ir.jpg", "MrzRawData.txt", "Normal.jpg", "NormalBack.jpg", "Pdf417RawData.txt", "ReaderType.txt"), Sorted(entries.Keys.ToArray()));
                 Assert.Equal("P<UTOERIKSSON<<ANNA<MARIA" + NewLine, Text(entries["MrzRawData.txt"]));
                 Assert.Equal("@ANSI 636000" + NewLine, Text(entries["Pdf417RawData.txt"]));
-                Assert.Equal("AT10k" + NewLine + "SN-42" + NewLine, Text(entries["ReaderType.txt"]));
+                Assert.Equal("M500" + NewLine + "SN-42" + NewLine, Text(entries["ReaderType.txt"]));
                 Assert.StartsWith("Computer Id: ABCD-0123" + NewLine + "App Version: " + typeof(PackageService).Assembly.GetName().Version + NewLine + "IP Address: ", Text(entries["Info.txt"]));
-                Assert.Equal(front, entries[ImagesType.Normal + ".jpg"]);
-                Assert.Equal(back, entries[ImagesType.NormalBack + ".jpg"]);
+                Assert.Equal(front, entries["Normal.jpg"]);
+                Assert.Equal(back, entries["NormalBack.jpg"]);
+                Assert.Equal(ir, entries["Ir.jpg"]);
             }
         }
 

@@ -29,9 +29,9 @@ namespace WizzForms.Tests.Foundation
             var raw = new ScanRawResult();
             raw.Refresh();
             RawImage front = Picture(Color.Red), back = Picture(Color.Blue), ir = Picture(Color.Gray);
-            raw.RawImages[ImagesType.VizLight] = front;
-            raw.RawImages[ImagesType.VizBack] = back;
-            raw.RawImages[ImagesType.IrFront] = ir;
+            raw.RawImages[ImagesType.Normal] = front;
+            raw.RawImages[ImagesType.NormalBack] = back;
+            raw.RawImages[ImagesType.Ir] = ir;
             Assert.True(raw.TwoSides);
 
             raw.Swap = true;
@@ -49,10 +49,10 @@ namespace WizzForms.Tests.Foundation
         [Fact]
         public void AScanResultSwapsSidesAndRemovesOnlyEmptySideImages()
         {
-            var scan = new ScanResult(ReaderType.Eseek);
+            var scan = new ScanResult(ReaderType.M500);
             byte[] front = { 1 }, uvBack = { 2 }, face = { 3 };
-            scan.Images[ImagesType.Front] = front;
-            scan.Images[ImagesType.BackUv] = uvBack;
+            scan.Images[ImagesType.Normal] = front;
+            scan.Images[ImagesType.UvBack] = uvBack;
             scan.Images[ImagesType.Face] = face;
             var onlyFront = Picture(Color.Red);
             scan.RawImages[ImagesType.Normal] = onlyFront;
@@ -73,9 +73,9 @@ namespace WizzForms.Tests.Foundation
         [Fact]
         public void ImageTypesGiveTheirFileNamesAndTheirOtherSide()
         {
-            Assert.Equal("Scan_Front", ImageTypeCorresponding.GetCorrespondString(ImagesType.CloseUp));
-            Assert.Equal("UV_Back", ImageTypeCorresponding.GetCorrespondString(ImagesType.RearFullUV));
-            Assert.Equal("Face", ImageTypeCorresponding.GetCorrespondString(ImagesType.Portrait));
+            Assert.Equal("Scan_Front", ImageTypeCorresponding.GetCorrespondString(ImagesType.Normal));
+            Assert.Equal("UV_Back", ImageTypeCorresponding.GetCorrespondString(ImagesType.UvBack));
+            Assert.Equal("Face", ImageTypeCorresponding.GetCorrespondString(ImagesType.Face));
             Assert.Equal(string.Empty, ImageTypeCorresponding.GetCorrespondString(ImagesType.RfidFace));
             Assert.Equal("Scan", ImageTypeCorresponding.GetCorrespondString(ReaderType.M280, ImagesType.IrBack));
             Assert.Equal("IR_Back", ImageTypeCorresponding.GetCorrespondString(ReaderType.Regula, ImagesType.IrBack));
@@ -104,7 +104,7 @@ namespace WizzForms.Tests.Foundation
             Assert.Equal(raw.RawImages[ImagesType.Normal].ImageData, received.RawImages[ImagesType.Normal].ImageData);
 
             var connected = JsonConvert.DeserializeObject<ReaderTransferObject>("{\"Key\":\"ConnectedToReader\",\"Data\":0}", converter);
-            Assert.Equal(ReaderType.RT_NONE, connected.Data);
+            Assert.Equal(ReaderType.None, connected.Data);
             var started = JsonConvert.DeserializeObject<ReaderTransferObject>("{\"Key\":\"ScanStarted\",\"Data\":\"x\"}", converter);
             Assert.Equal("x", started.Data);
             Assert.Null(JsonConvert.DeserializeObject<ReaderTransferObject>("{\"Key\":\"Calibrate\",\"Data\":\"x\"}", converter));

@@ -147,11 +147,11 @@ namespace WizzForms.Tests.ImageProcessing
             keeper.RefreshImageSettings(false, false, true, true, true, true);
             keeper.Add(ImagesType.Face, Jpeg(40));
             keeper.Add(ImagesType.Signature, Jpeg(50, 20));
-            keeper.Add(ImagesType.Front, Jpeg(60)); // front saving is off
+            keeper.Add(ImagesType.Normal, Jpeg(60)); // front saving is off
             keeper.Save(isMrz: false, setFlag: false, setMode: ReaderType.None, addToList: true);
 
             keeper.Refresh();
-            keeper.Add(ImagesType.Front, Jpeg(48));
+            keeper.Add(ImagesType.Normal, Jpeg(48));
             keeper.SaveFront();
 
             ImageSaver.SetNameFile("Hotkey capture");
@@ -160,8 +160,8 @@ namespace WizzForms.Tests.ImageProcessing
             settings.EnableFrontSave = true;
             settings.EnableBackSave = true;
             keeper.Refresh();
-            keeper.Add(ImagesType.Front, Jpeg(52));
-            keeper.Add(ImagesType.Back, Jpeg(56));
+            keeper.Add(ImagesType.Normal, Jpeg(52));
+            keeper.Add(ImagesType.NormalBack, Jpeg(56));
             keeper.Add(ImagesType.Ir, Jpeg(64));
             Exception notice = Record.Exception(() => keeper.SaveAsUnrecognized());
 

@@ -107,7 +107,7 @@ namespace WizzForms.Tests.PageReaderHost
             three.LineCount = 4;
             Assert.Equal(string.Empty, result.GetRawMRZ(three));
 
-            result.AddImages(new Dictionary<ImagesType, byte[]> { { ImagesType.IT_GREY_4000_FULL, new byte[] { 1 } }, { ImagesType.UvBack, new byte[] { 2 } } });
+            result.AddImages(new Dictionary<ImagesType, byte[]> { { ImagesType.Normal, new byte[] { 1 } }, { ImagesType.UvBack, new byte[] { 2 } } });
             Assert.Equal(new[] { "Scan_Front", "UV_Back" }, new List<string>(result.GetImages.Keys));
         }
 
@@ -292,7 +292,7 @@ namespace WizzForms.Tests.PageReaderHost
                 seen.Add(Take(events));
                 Assert.True(scans.TryTake(out ScanRawResult raw, 20000), "no scan");
                 // OnScanHandler's test for a two-sided reader, on the grey 4000 (visible) pair.
-                bool twoSides = raw.RawImages.ContainsKey(ImagesType.IT_GREY_4000_FULL) && raw.RawImages.ContainsKey(ImagesType.IT_GREY_4000_MANUAL_SNAP_SHOT);
+                bool twoSides = raw.RawImages.ContainsKey(ImagesType.Normal) && raw.RawImages.ContainsKey(ImagesType.NormalBack);
                 seen.Add("scan " + raw.RawImages.Count + " images, two sides " + twoSides + ", mrz " + (raw.Mrz.ValidCheckSum ? "valid" : "invalid"));
                 var result = new MmmPageReaderResult(raw.Mrz);
                 Card card = result.Parse();

@@ -19,10 +19,5 @@ namespace DalviVia.Readers.GemaltoPageReader.Led
         /// Состояние "Готов к получению документа" (желтый)
         /// </summary>
         Default = 15,
-
-        // The names LedManager shows a validation result by: positive is the passed state (green),
-        // negative the failed one (red).
-        ledPositive = Passed,
-        ledNegative = Failed
     }
 }

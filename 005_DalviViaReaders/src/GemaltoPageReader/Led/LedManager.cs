@@ -44,8 +44,8 @@ namespace DalviVia.Readers.GemaltoPageReader.Led
             else
             {
                 State = isValid.Value
-                          ? ELed.ledPositive
-                          : ELed.ledNegative;
+                          ? ELed.Passed
+                          : ELed.Failed;
                 Signal();
             }
         }

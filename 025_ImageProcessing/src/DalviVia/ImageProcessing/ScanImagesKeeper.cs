@@ -95,34 +95,34 @@ namespace DalviVia.ImageProcessing
             // Taken before filtering so the close-up can be added back after the settings or the
             // clear at 122 remove it. These are the bytes from before orientation correction.
             byte[] autoPass = null;
-            if (AutoImagePassport && isMRZ && Images.ContainsKey(ImagesType.CloseUp))
-                autoPass = Images[ImagesType.CloseUp];
+            if (AutoImagePassport && isMRZ && Images.ContainsKey(ImagesType.Normal))
+                autoPass = Images[ImagesType.Normal];
             
             if (ExternalConfig.EnableFrontSave)
             {
                 // With the AdditionalHandMRZ reader, the front close-up is kept even when normal
                 // images are switched off.
                 if (!Normal && !AutoImagePassport && Reader != ReaderType.AdditionalHandMRZ)
-                    Images.Remove(ImagesType.CloseUp); 
+                    Images.Remove(ImagesType.Normal); 
                 if (!Ir) Images.Remove(ImagesType.Ir);
                 if (!Uv) Images.Remove(ImagesType.Uv);
             }
             else
             {
-                Images.Remove(ImagesType.CloseUp); 
+                Images.Remove(ImagesType.Normal); 
                 Images.Remove(ImagesType.Ir);
                 Images.Remove(ImagesType.Uv);
             }
       
             if (ExternalConfig.EnableBackSave)
             {
-                if (!Normal) Images.Remove(ImagesType.Back);
+                if (!Normal) Images.Remove(ImagesType.NormalBack);
                 if (!Ir) Images.Remove(ImagesType.IrBack);
                 if (!Uv) Images.Remove(ImagesType.UvBack); 
             }
             else
             {
-                Images.Remove(ImagesType.Back);
+                Images.Remove(ImagesType.NormalBack);
                 Images.Remove(ImagesType.IrBack);
                 Images.Remove(ImagesType.UvBack);       
             }
@@ -145,8 +145,8 @@ namespace DalviVia.ImageProcessing
                 return;
             }
             
-            if (AutoImagePassport && isMRZ && !Images.ContainsKey(ImagesType.CloseUp) && autoPass != null)
-                Images.Add(ImagesType.CloseUp, autoPass);
+            if (AutoImagePassport && isMRZ && !Images.ContainsKey(ImagesType.Normal) && autoPass != null)
+                Images.Add(ImagesType.Normal, autoPass);
             
             if (Images.Count == 0) return;
             // Dictionary.Add throws if two image types map to the same name.
@@ -169,15 +169,15 @@ namespace DalviVia.ImageProcessing
             {
                 // Orientation is read from the close-up alone and then applied to every other
                 // image. Without a close-up, nothing is rotated.
-                if (!Images.ContainsKey(ImagesType.CloseUp)) return;
-                using (var bmp = Images[ImagesType.CloseUp].ToBitmap())
+                if (!Images.ContainsKey(ImagesType.Normal)) return;
+                using (var bmp = Images[ImagesType.Normal].ToBitmap())
                 {
                     var tesOrientDetector = new OrientationDetector();
                     Orientation ori = tesOrientDetector.RotateBitmap(bmp);
                     Rotate(bmp, ori);
 
                     if (ori != Orientation.PageUp)
-                        Images[ImagesType.CloseUp] = bmp.ToByteArray();
+                        Images[ImagesType.Normal] = bmp.ToByteArray();
 
                     RotateCollection(ori);
                 }
@@ -196,7 +196,7 @@ namespace DalviVia.ImageProcessing
             // Keys would invalidate the enumerator.
             foreach (var key in new List<ImagesType>(Images.Keys)) 
             {
-                if (key == ImagesType.CloseUp) continue;
+                if (key == ImagesType.Normal) continue;
                 // For this reader, signature and fingerprint images keep their captured
                 // orientation.
                 if (Reader == ReaderType.FingerprintSignature && (key == ImagesType.Signature || key == ImagesType.Fingerprint)) continue;
@@ -228,11 +228,11 @@ namespace DalviVia.ImageProcessing
         
         public void SaveFront()
         {
-            if (!Images.ContainsKey(ImagesType.CloseUp)) return;
+            if (!Images.ContainsKey(ImagesType.Normal)) return;
             ExternalConfig.ScanTime = DateTime.Now;
             PathUtilities.SavePathsToImages();
             // Always saved as ScanSave, whatever reader was last used.
-            global::ImageProcessing.Save.ImageSaver.Save(Images[ImagesType.CloseUp], ReaderType.ScanSave, false, ESaveState.FrontOnly);
+            global::ImageProcessing.Save.ImageSaver.Save(Images[ImagesType.Normal], ReaderType.ScanSave, false, ESaveState.FrontOnly);
         }
         
         public void SaveAsUnrecognized()
@@ -255,10 +255,10 @@ namespace DalviVia.ImageProcessing
             {
                 // An existing signature image means nothing is cropped.
                 if (Images.ContainsKey(ImagesType.Signature)) return;
-                if (!Images.ContainsKey(ImagesType.CloseUp)) return;
+                if (!Images.ContainsKey(ImagesType.Normal)) return;
                 using (var capturer = new SignatureCapturer())
                 {
-                    capturer.LoadImage(Images[ImagesType.CloseUp]);
+                    capturer.LoadImage(Images[ImagesType.Normal]);
                     capturer.SelectTemplates();
                     capturer.CropAndSaveSignatures();
                 }

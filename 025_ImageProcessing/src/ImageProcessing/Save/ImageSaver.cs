@@ -342,7 +342,7 @@ namespace ImageProcessing.Save
                                 {
                                     switch (image.Key)
                                     {
-                                        case ImagesType.Back:
+                                        case ImagesType.NormalBack:
                                             {
                                                 if (!ExternalConfig.EnableBackSave)
                                                     continue;
@@ -350,7 +350,7 @@ namespace ImageProcessing.Save
                                                 path.NameScan = "Unrecognize_Back";
                                                 break;
                                             }
-                                        case ImagesType.Front:
+                                        case ImagesType.Normal:
                                             {
                                                 if (!ExternalConfig.EnableFrontSave)
                                                     continue;

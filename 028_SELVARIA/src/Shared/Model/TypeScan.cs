@@ -14,8 +14,5 @@ namespace SELVARIA.Shared
         Barcode2D,
         PDF417,
         DialogResult,
-
-        // The main program's name for a credit card.
-        CC = CreditCard
     }
 }

@@ -39,22 +39,22 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.ReaderSdk.Data
             switch (code)
             {
                 case MMM.Readers.FullPage.DataType.DT_IMAGE_BLACK_FRONT:
-                    CaptureImage(ImagesType.UvFront, obj);
+                    CaptureImage(ImagesType.Uv, obj);
                     break;
                 case MMM.Readers.FullPage.DataType.DT_IMAGE_BLACK_REAR:
                     CaptureImage(ImagesType.UvBack, obj);
                     break;
                 case MMM.Readers.FullPage.DataType.DT_IMAGE_IR_FRONT:
-                    CaptureImage(ImagesType.IrFront, obj);
+                    CaptureImage(ImagesType.Ir, obj);
                     break;
                 case MMM.Readers.FullPage.DataType.DT_IMAGE_IR_REAR:
                     CaptureImage(ImagesType.IrBack, obj);
                     break;
                 case MMM.Readers.FullPage.DataType.DT_IMAGE_VISIBLE_FRONT:
-                    CaptureImage(ImagesType.VizLight, obj);
+                    CaptureImage(ImagesType.Normal, obj);
                     break;
                 case MMM.Readers.FullPage.DataType.DT_IMAGE_VISIBLE_REAR:
-                    CaptureImage(ImagesType.VizBack, obj);
+                    CaptureImage(ImagesType.NormalBack, obj);
                     break;
                 case MMM.Readers.FullPage.DataType.DT_PDF417:
                     HandlePdf417(obj);
