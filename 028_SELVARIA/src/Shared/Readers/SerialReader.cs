@@ -71,7 +71,8 @@ namespace Shared
                 {
                     return new SerialPortInfo(name, string.Empty);
                 }
-                var sibling = devices.FirstOrDefault(d => d[2] != port[2] && UsbDevice(d[2]) == UsbDevice(port[2]));
+                string usbDevice = UsbDevice(port[2]);
+                var sibling = devices.FirstOrDefault(d => d[2] != port[2] && UsbDevice(d[2]) == usbDevice);
                 return new SerialPortInfo(name, port[1], sibling?[2] ?? string.Empty);
             });
         }
