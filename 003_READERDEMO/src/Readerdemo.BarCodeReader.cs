@@ -31,15 +31,15 @@ namespace READERDEMO
         /// Same rule as the interface: DataLen must describe the buffer that Data holds.
         /// </summary>
         virtual public extern eBarCodeResultCodes AddImageFromBitmap(
-            [In, MarshalAs(UnmanagedType.U1)] object Data, [In] int DataLen);
+            [In, MarshalAs(UnmanagedType.Struct)] object Data, [In] int DataLen);
 
 
         virtual public extern eBarCodeResultCodes AddImageFromBitmapW(
-            [In, MarshalAs(UnmanagedType.U1)] object Data, [In] int DataLen);
+            [In, MarshalAs(UnmanagedType.Struct)] object Data, [In] int DataLen);
 
 
         virtual public extern eBarCodeResultCodes AddImageFromBitmapEx(
-            [In, MarshalAs(UnmanagedType.U1)] object Data, [In] int DataLen, [In] eGraphicFieldType FieldType);
+            [In, MarshalAs(UnmanagedType.Struct)] object Data, [In] int DataLen, [In] eGraphicFieldType FieldType);
 
 
         /// <summary>
@@ -67,6 +67,6 @@ namespace READERDEMO
         /// </summary>
         virtual public extern object GetGraphicalField([In] eGraphicFieldType Type,
             [In] eGraphicFieldImageColor Color, [In] eGraphicFieldSource Source,
-            [Out, MarshalAs(UnmanagedType.U1)] out object Data, [Out] out int DataLen);
+            [Out, MarshalAs(UnmanagedType.Struct)] out object Data, [Out] out int DataLen);
     }
 }

@@ -68,13 +68,13 @@ namespace READERDEMO
         eBarCodeResultCodes AddImageFromFileEx([In, MarshalAs(UnmanagedType.BStr)] string Path,
             [In] eGraphicFieldType FieldType);
         [DispId(0x60020004)]
-        eBarCodeResultCodes AddImageFromBitmap([In, MarshalAs(UnmanagedType.U1)] object Data,
+        eBarCodeResultCodes AddImageFromBitmap([In, MarshalAs(UnmanagedType.Struct)] object Data,
             [In] int DataLen);
         [DispId(0x60020005)]
-        eBarCodeResultCodes AddImageFromBitmapW([In, MarshalAs(UnmanagedType.U1)] object Data,
+        eBarCodeResultCodes AddImageFromBitmapW([In, MarshalAs(UnmanagedType.Struct)] object Data,
             [In] int DataLen);
         [DispId(0x60020006)]
-        eBarCodeResultCodes AddImageFromBitmapEx([In, MarshalAs(UnmanagedType.U1)] object Data,
+        eBarCodeResultCodes AddImageFromBitmapEx([In, MarshalAs(UnmanagedType.Struct)] object Data,
             [In] int DataLen, [In] eGraphicFieldType FieldType);
         [DispId(0x60020007)]
         eBarCodeResultCodes GetResult();
@@ -90,7 +90,7 @@ namespace READERDEMO
         eBarcodeType GetBarCodeType([In] int Index);
         [DispId(0x6002000D)]
         object GetGraphicalField([In] eGraphicFieldType Type, [In] eGraphicFieldImageColor Color,
-            [In] eGraphicFieldSource Source, [Out, MarshalAs(UnmanagedType.U1)] out object Data,
+            [In] eGraphicFieldSource Source, [Out, MarshalAs(UnmanagedType.Struct)] out object Data,
             [Out] out int DataLen);
     }
 
