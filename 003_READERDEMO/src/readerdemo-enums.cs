@@ -25,7 +25,7 @@ namespace READERDEMO
     iipmVertOrientation_Undefined = (int)0,
     iipmVertOrientation_Base = (int)4,
     iipmVertOrientation_Flipped = (int)8,
-    iipmVertOrientation_Mask = (int)13,
+    iipmVertOrientation_Mask = (int)12,
     /// <summary>
     /// Previous compression uses bits 6 and 7 (mask 192). For example, 130 &amp; 192 gives 128,
     /// which is Lossy.
@@ -48,9 +48,9 @@ namespace READERDEMO
     iipmOcclusions_Processed = (int)64,
     iipmOcclusions_Mask = (int)64,
     /// <summary>
-    /// ZeroFill and UnitFill both hold 128, so they cannot be told apart by value.
+    /// ZeroFill is 0 and UnitFill is 128, so the single bit 128 tells them apart.
     /// </summary>
-    iipmOcclusionFilling_ZeroFill = (int)128,
+    iipmOcclusionFilling_ZeroFill = (int)0,
     iipmOcclusionFilling_UnitFill = (int)128,
     iipmOcclusionFilling_Mask = (int)128,
     /// <summary>
