@@ -208,11 +208,12 @@ namespace WizzForms.Tests.PageReaderHelper
             var decoder = new BarcodePlaginDecoder();
             var scan = new ScanRawResult();
             var latin = new byte[] { 0x41, 0xE9, 0x0A };
-            foreach (DataFormat bytes in new[] { DataFormat.DF_ISO8859_1, DataFormat.DF_UTF8 })
+            var utf8 = new byte[] { 0x41, 0xC3, 0xA9, 0x0A };
+            foreach (var (bytes, data) in new[] { (DataFormat.DF_ISO8859_1, latin), (DataFormat.DF_UTF8, utf8) })
             {
-                decoder.HandlePdf417(scan, new PluginData { puDataFormat = bytes, puData = latin });
-                Assert.Equal("A?\n", scan.Pdf417);
-                Assert.Equal(latin, scan.RawPDF417);
+                decoder.HandlePdf417(scan, new PluginData { puDataFormat = bytes, puData = data });
+                Assert.Equal("A\u00e9\n", scan.Pdf417);
+                Assert.Equal(data, scan.RawPDF417);
             }
 
             foreach (DataFormat text in new[] { DataFormat.DF_ASCII, DataFormat.DF_TEXT })

@@ -55,10 +55,9 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.ReaderSdk.Data
         {
             if (data.puDataFormat == DataFormat.DF_ISO8859_1 || data.puDataFormat == DataFormat.DF_UTF8)
             {
-                // Both ISO-8859-1 and UTF-8 payloads are decoded as ASCII, so every byte above 127
-                // becomes '?'.
+                // UTF-8 payloads are decoded as UTF-8 and ISO-8859-1 payloads as Latin-1.
                 var utfData = (byte[])data.puData;
-                return Encoding.ASCII.GetString(utfData);
+                return data.puDataFormat == DataFormat.DF_UTF8 ? Encoding.UTF8.GetString(utfData) : Encoding.GetEncoding(28591).GetString(utfData);
             }
             else if (data.puDataFormat == DataFormat.DF_ASCII || data.puDataFormat == DataFormat.DF_TEXT)
             {
