@@ -184,6 +184,7 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.ReaderSdk
                     SystemEvents.SessionSwitch -= SystemEvents_SessionSwitch;
                 }
 
+                _quitEvent?.Set();
                 _quitEvent?.Dispose();
                 // Setting the field to null makes later ReleaseDocument and event calls do nothing
                 // instead of touching a disposed handle.
