@@ -7,7 +7,7 @@ namespace DalviVia.Readers.Gemalto.Utils.Mrz
     {
         /// <summary>
         /// Returns empty if the input is shorter than 42 characters or positions 17–24 hold no 'M'
-        /// or 'F'. Otherwise reads 14 characters from 17 + offset + 8, e.g. offset 7 gives 32.
+        /// or 'F'. Otherwise reads up to 14 characters from 17 + offset + 8, e.g. offset 7 gives 32.
         /// </summary>
         public static string getPersonalNumber(string rawPersonalNumber)
         {
@@ -19,10 +19,10 @@ namespace DalviVia.Readers.Gemalto.Utils.Mrz
                 length += 17 + valid + 8;
             else
                 return string.Empty;
-            var personalNumber = rawPersonalNumber.Substring(length, 14);
+            var personalNumber = rawPersonalNumber.Substring(length, Math.Min(14, rawPersonalNumber.Length - length));
             var tmpLength = personalNumber.Length;
-            var toRemove = 14;
-            // Stops at the first '<' filler; with none, all 14 characters are kept.
+            var toRemove = tmpLength;
+            // Stops at the first '<' filler; with none, all characters read are kept.
             for (var i = 0; i < tmpLength; i++)
             {
                 if (personalNumber[i] == '<')
