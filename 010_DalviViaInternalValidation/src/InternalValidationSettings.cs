@@ -40,7 +40,7 @@ namespace DalviVia.InternalValidation
                     try
                     {
                         _validationSettings = JsonConvert.DeserializeObject<AuthenticationSettings>(
-                        File.ReadAllText(s_settings));
+                        File.ReadAllText(s_settings)) ?? new AuthenticationSettings();
                     }
                     catch (Exception e)
                     {
