@@ -56,6 +56,8 @@ namespace DalviVia.InternalValidation
         private string _hardwareID = null;
 
         private Task _initTask;
+        private string _submittedRaw;
+        private Dictionary<ImagesType, byte[]> _submittedImages;
 
         private AuthenticationService GetAuthenticationService()
         {
@@ -286,7 +288,14 @@ namespace DalviVia.InternalValidation
 
             // Blocks the caller until engine start and licence check have finished, so a card is
             // never submitted during startup.
-            _initTask?.Wait();
+            try
+            {
+                _initTask?.Wait();
+            }
+            catch (AggregateException ex)
+            {
+                Logging.GlobalLogger.Instance.Exception(ex, "SolvaRio validation SDK initialization failed", "Submit");
+            }
             if (!Enabled)
                 return false;
 
@@ -329,6 +338,8 @@ namespace DalviVia.InternalValidation
 
                 // The collected card data is cleared before the request goes out, so a failed
                 // submit needs the data to be set again.
+                _submittedRaw = this._pdf417Str ?? this._mrz ?? "";
+                _submittedImages = new Dictionary<ImagesType, byte[]>(images);
                 Clear();
                 return SubmitInternal(scanResult);
             }
@@ -414,7 +425,7 @@ namespace DalviVia.InternalValidation
             var result = await _currentValidation.GetAuthenticationResponseAsync();
             var plainDoc = result?.PlainDocument;
             if (result?.Document?.AvailableSources != null && result.Document.AvailableSources.Any())
-                return new SolvaRioOcrResult(_pdf417Str ?? _mrz ?? "", plainDoc, _images);
+                return new SolvaRioOcrResult(_submittedRaw ?? "", plainDoc, _submittedImages);
             return null;
         }
 

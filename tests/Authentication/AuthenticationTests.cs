@@ -196,6 +196,8 @@ namespace WizzForms.Tests.Authentication
                 {
                 }
 
+                // After the failed start-up a scan is refused, not thrown back.
+                Assert.False(validator.Submit());
                 SetField(validator, "_enabled", true);
                 SetField(validator, "_initTask", Task.CompletedTask);
 
