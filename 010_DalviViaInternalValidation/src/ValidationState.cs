@@ -57,8 +57,8 @@ namespace DalviVia.InternalValidation
             return _response;
         }
         /// <summary>
-        /// Returns null when the awaited response is null. When document fields are present but the
-        /// result list was null, _testResults is still null at the point of adding the warning.
+        /// Returns null when the awaited response is null. When the result list was null, no
+        /// warning is added and _testResults stays null.
         /// </summary>
         public async Task<List<ValidationTestResult>> GetTests()
         {
@@ -90,9 +90,10 @@ namespace DalviVia.InternalValidation
             // When document types were read but the remote check ran no other-validation or
             // barcode-match test and no passing ID comparison, a synthetic "Cross Validation"
             // warning is added so the missing code-to-document comparison is visible. It reads
-            // _response.Result.Results directly, so it assumes Result and Results are present
-            // whenever DocumentTypes is non-empty.
-            if (_response.Document?.DocumentTypes != null && _response.Document.DocumentTypes.Any())
+            // _response.Result.Results directly, so it runs only when Result and Results are
+            // present.
+            if (_response.Document?.DocumentTypes != null && _response.Document.DocumentTypes.Any()
+                && _response.Result?.Results != null)
             {
                 var hasOtherValidationResults =
                     _response.Result.Results.Any(x => x.Type == AuthenticationTestType.OtherValidation 
