@@ -129,8 +129,9 @@ namespace DalviVia.PageReader
             {
                 if (WaitSide2(scan))
                     return;
-                // Two-sided readers, OCR readers and image-only additions are not merged.
-                if (!IsTwoSidesReader && reader != ReaderType.Ocr && !waitAddImage)
+                // Two-sided readers, OCR readers, image-only additions and scans taken while the
+                // validator is disabled are not merged.
+                if (!IsTwoSidesReader && reader != ReaderType.Ocr && !waitAddImage && validator.Enabled)
                     scan = MergeScanSides(scan);
                 SetScanRawData(scan); 
                 validator.Submit();
