@@ -1,5 +1,6 @@
 using System;
 using System.IO.Pipes;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -111,8 +112,11 @@ namespace DalviVia.Readers.Core.Interaction {
                 byte[] dataSizeBytes = new byte[4];
                 while (true) {
                     if (!_pipe.CanRead) return;
-                    if (_serverMode) Read((NamedPipeServerStream)_pipe);
-                    else Read((NamedPipeClientStream)_pipe);
+                    string message;
+                    if (_serverMode) message = Read((NamedPipeServerStream)_pipe);
+                    else message = Read((NamedPipeClientStream)_pipe);
+                    if (message == null) return;
+                    OnData?.Invoke(message);
                 }
             } catch (OperationCanceledException) {
                 GlobalLogger.Instance.Info("GemaltoReaderServer: ListenDataPipe: Canceled");
@@ -127,14 +131,29 @@ namespace DalviVia.Readers.Core.Interaction {
             // Blocks until the 4-byte read finishes. Cancelling the token throws
             // OperationCanceledException. BitConverter uses machine byte order, which is
             // little-endian on Windows.
-            _pipe.ReadAsync(messageSizeBytes, 0, messageSizeBytes.Length).Wait(tokenSource.Token);
-            return BitConverter.ToInt32(messageSizeBytes, 0).ToString();
+            if (!ReadAll(messageSizeBytes)) return null;
+            byte[] messageBytes = new byte[BitConverter.ToInt32(messageSizeBytes, 0) * 2];
+            if (!ReadAll(messageBytes)) return null;
+            return Encoding.Unicode.GetString(messageBytes);
         }
 
         string Read(NamedPipeClientStream pipe) {
             byte[] messageSizeBytes = new byte[4];
-            _pipe.ReadAsync(messageSizeBytes, 0, messageSizeBytes.Length).Wait(tokenSource.Token);
-            return BitConverter.ToInt32(messageSizeBytes, 0).ToString();
+            if (!ReadAll(messageSizeBytes)) return null;
+            byte[] messageBytes = new byte[BitConverter.ToInt32(messageSizeBytes, 0) * 2];
+            if (!ReadAll(messageBytes)) return null;
+            return Encoding.Unicode.GetString(messageBytes);
+        }
+
+        bool ReadAll(byte[] buffer) {
+            int offset = 0;
+            while (offset < buffer.Length) {
+                Task<int> read = _pipe.ReadAsync(buffer, offset, buffer.Length - offset);
+                read.Wait(tokenSource.Token);
+                if (read.Result == 0) return false;
+                offset += read.Result;
+            }
+            return true;
         }
 
         /// <summary>
@@ -152,6 +171,8 @@ namespace DalviVia.Readers.Core.Interaction {
             // a little-endian machine.
             byte[] dataSizeBufffer = BitConverter.GetBytes(txt.Length);
             pipe.Write(dataSizeBufffer, 0, dataSizeBufffer.Length);
+            byte[] messageBuffer = Encoding.Unicode.GetBytes(txt);
+            pipe.Write(messageBuffer, 0, messageBuffer.Length);
             // Blocks until the other end has read everything written.
             pipe.WaitForPipeDrain();
         }
@@ -159,6 +180,8 @@ namespace DalviVia.Readers.Core.Interaction {
         void Write(NamedPipeClientStream pipe, string txt) {
             byte[] dataSizeBufffer = BitConverter.GetBytes(txt.Length);
             pipe.Write(dataSizeBufffer, 0, dataSizeBufffer.Length);
+            byte[] messageBuffer = Encoding.Unicode.GetBytes(txt);
+            pipe.Write(messageBuffer, 0, messageBuffer.Length);
             pipe.WaitForPipeDrain();
         }
 

@@ -110,12 +110,13 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Dat
             {
                 while (!_tokenSource.IsCancellationRequested)
                 {
-                    // ReadLineAsync yields null at end of stream, and that null is still passed to
-                    // OnData, which ignores empty input.
+                    // ReadLineAsync yields null at end of stream: the other end has closed, so
+                    // listening ends.
                     Task<string> r = _sreader.ReadLineAsync();
                     // Waiting with the token lets EndListening stop a pending read. The resulting
                     // OperationCanceledException is swallowed below.
                     r.Wait(_tokenSource.Token);
+                    if (r.Result == null) break;
                     Thread.Sleep(50);
                     // Each line is handled on its own task so slow handlers do not hold up
                     // reading. Lines can therefore be handled out of order.

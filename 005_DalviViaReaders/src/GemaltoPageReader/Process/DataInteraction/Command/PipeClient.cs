@@ -106,8 +106,8 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.DataInteraction.Command
                     // Waiting on the token lets Dispose interrupt the blocked read. The
                     // ReadLineAsync task itself is not cancelled.
                     blob.Wait(_tokenSource.Token);
-                    // At end of stream Result is null, and OnData receives null on every loop
-                    // pass.
+                    // At end of stream Result is null: the other end has closed, so listening ends.
+                    if (blob.Result == null) break;
                     OnData?.Invoke(blob.Result);
                 }
             }
