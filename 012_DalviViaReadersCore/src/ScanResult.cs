@@ -56,7 +56,7 @@ namespace DalviVia.Readers.Core
         /// Swaps front and back for each light. Images is indexed directly, so this throws if
         /// RemoveEmptyImages already removed a key. In RawImages, when only the front is present,
         /// it moves to the back key and the front key is removed. When only the back is present,
-        /// nothing moves.
+        /// it moves to the front key and the back key is removed.
         /// </summary>
         public void SwapImages()
         {
@@ -75,6 +75,9 @@ namespace DalviVia.Readers.Core
                         RawImages.Remove(key);
                     }
                     RawImages[secondSide] = backup;
+                } else if (RawImages.ContainsKey(secondSide)) {
+                    RawImages[key] = RawImages[secondSide];
+                    RawImages.Remove(secondSide);
                 }
             }
         }
