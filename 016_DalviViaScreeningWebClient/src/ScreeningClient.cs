@@ -51,7 +51,7 @@ namespace DalviVia.Screening.WebClient
         /// </summary>
         public ServicesResponse SetCustomerServices(List<Service> services)
         {
-            return InvokeJson<ServicesResponse>("api//Customer/Services", HttpMethod.Post, services);
+            return InvokeJson<ServicesResponse>("api/Customer/Services", HttpMethod.Post, services);
         }
 
         /// <summary>

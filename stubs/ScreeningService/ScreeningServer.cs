@@ -2,7 +2,7 @@
 // ScreeningClient) calls; the real service is outside this program and cannot be had here.
 // It listens on http://127.0.0.1:<port>/ and serves the client's routes:
 //   GET  api/Customer/Services   the services of the data file, with the customer's status
-//   POST api//Customer/Services  makes the posted services the customer's active ones
+//   POST api/Customer/Services   makes the posted services the customer's active ones
 //   POST api/Check               searches the offenders of each requested, active service
 // Every request must carry "Authorization: Guid <token>" with the token given at start (else
 // 401) and "api-version: 1.0" (else 400). The data file is JSON:
@@ -20,7 +20,6 @@ using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -141,8 +140,7 @@ namespace ScreeningService
         private static void Answer(HttpListenerContext context)
         {
             var request = context.Request;
-            // The client writes the set-services route as "api//Customer/Services".
-            string path = Regex.Replace(request.Url.AbsolutePath, "/+", "/").TrimEnd('/');
+            string path = request.Url.AbsolutePath.TrimEnd('/');
             bool services = string.Equals(path, "/api/Customer/Services", StringComparison.OrdinalIgnoreCase);
             bool check = string.Equals(path, "/api/Check", StringComparison.OrdinalIgnoreCase);
             if (!services && !check)
