@@ -43,9 +43,18 @@ namespace DalviVia.UI.Notifications
             {
                 // Drains until empty; each notice waits for its balloon before the next one is
                 // shown.
-                while (_queue.Count > 0)
+                while (true)
                 {
-                    Tuple<string, string, ToolTipIcon> item = _queue.Dequeue();
+                    Tuple<string, string, ToolTipIcon> item;
+                    lock (_queue)
+                    {
+                        if (_queue.Count == 0)
+                        {
+                            _queueManager = null;
+                            return;
+                        }
+                        item = _queue.Dequeue();
+                    }
                     ShowBaloon(item);
                     WaitForBaloon();
                 }
@@ -188,10 +197,13 @@ namespace DalviVia.UI.Notifications
                 return;
 
             Tuple<string, string, ToolTipIcon> item = new Tuple<string, string, ToolTipIcon>(text, title, tipIcon);
-            _queue.Enqueue(item);
-            // A count of 1 means the queue was empty, so the drain task may have finished.
-            if (_queue.Count == 1)
-                StartQueueManager();
+            lock (_queue)
+            {
+                _queue.Enqueue(item);
+                // A count of 1 means the queue was empty, so the drain task may have finished.
+                if (_queue.Count == 1)
+                    StartQueueManager();
+            }
         }
 
         #endregion
