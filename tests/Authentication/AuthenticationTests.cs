@@ -63,6 +63,16 @@ namespace WizzForms.Tests.Authentication
                 await WriteAsync(server, Frame(second).Concat(Frame(third)).ToArray());
                 Assert.Equal(second, Next(received));
                 Assert.Equal(third, Next(received));
+
+                // Three frames in one read, then a frame with the start of the next one.
+                byte[] last = Frame(third);
+                await WriteAsync(server, Frame(second).Concat(Frame(third)).Concat(Frame(second)).ToArray());
+                await Task.Delay(200);
+                await WriteAsync(server, Frame(second).Concat(last.Take(3)).ToArray());
+                await Task.Delay(200);
+                await WriteAsync(server, last.Skip(3).ToArray());
+                foreach (byte[] expected in new[] { second, third, second, second, third })
+                    Assert.Equal(expected, Next(received));
             }
         }
 

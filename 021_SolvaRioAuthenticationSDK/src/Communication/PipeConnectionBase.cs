@@ -30,10 +30,10 @@ namespace SolvaRio.Authentication.SDK.Communication
 
         public void Dispose()
         {
-            task?.Wait(TimeSpan.FromSeconds(2));
-            task = null;
             _isActive = false;
             Pipe?.Dispose();
+            task?.Unwrap().Wait(TimeSpan.FromSeconds(2));
+            task = null;
             ReadBuffer?.Dispose();
             WriteBuffer?.Dispose();
         }
@@ -101,7 +101,9 @@ namespace SolvaRio.Authentication.SDK.Communication
                         await Task.Delay(1000);
                     }
                 }
-            }, cancellationToken, TaskCreationOptions.LongRunning, TaskScheduler.Default);
+
+                tcs?.TrySetCanceled();
+            }, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
 
             try
             {
@@ -154,12 +156,18 @@ namespace SolvaRio.Authentication.SDK.Communication
         {
             try
             {
+                int pending = 0;
+
                 while (_isActive && !cancellationToken.IsCancellationRequested && Pipe.IsConnected)
                 {
-                    int bytesRead = 0;
+                    int bytesRead = pending;
+                    pending = 0;
 
-                    bytesRead = await Pipe.ReadAsync(ReadBuffer.Buffer, 0, ReadBuffer.Length, cancellationToken);
-                    cancellationToken.ThrowIfCancellationRequested();
+                    if (bytesRead == 0)
+                    {
+                        bytesRead = await Pipe.ReadAsync(ReadBuffer.Buffer, 0, ReadBuffer.Length, cancellationToken);
+                        cancellationToken.ThrowIfCancellationRequested();
+                    }
 
                     while (bytesRead < 4)
                     {
@@ -201,18 +209,10 @@ namespace SolvaRio.Authentication.SDK.Communication
 
                         var delta = bytesRead - (length + 4);
 
-                        if (delta >= 4)
+                        if (delta > 0)
                         {
-                            var nextBytes = ReadBuffer.Memory.Slice(4 + length, 4);
-                            var next = BitConverter.ToInt32(nextBytes.Span.ToArray(), 0);
-
-                            if (delta - 4 == next)
-                            {
-                                if (_onRead != null && bytesRead > 0)
-                                {
-                                    await _onRead(ReadBuffer.Memory.Slice(4 + length + 4, next));
-                                }
-                            }
+                            Array.Copy(ReadBuffer.Buffer, length + 4, ReadBuffer.Buffer, 0, delta);
+                            pending = delta;
                         }
                     }
                     else
