@@ -89,8 +89,9 @@ namespace SolvaRio.Faces.Detection
             {
                 var v = calcBoxYXSizeBitmap(image, out var w, out var h);
                 using var c = Helpers.Crop(image, (int)v.X, (int)v.Y, (int)w, (int)h);
-                // Both sideways cases turn the crop by the same +90 degrees.
-                return Helpers.RotateImage(c, 90f);
+                // A face lying to the right is turned back a quarter turn counter-clockwise (270 degrees);
+                // one lying to the left a quarter turn clockwise (90 degrees).
+                return Helpers.RotateImage(c, 270f);
 
             }
 
