@@ -36,7 +36,7 @@ namespace SolvaRio.Faces.Detection
             {
                 var v = calcBoxYXSizeBitmap(face, image, out var w, out var h);
                 using var c = Helpers.Crop(image, (int)v.X + left, (int)v.Y + top, (int)w - left + right, (int)h + bottom);
-                return Helpers.RotateImage(c, 90f);
+                return Helpers.RotateImage(c, 270f);
             }
 
             if (face.Is90AngleLeft)
@@ -76,7 +76,7 @@ namespace SolvaRio.Faces.Detection
             if (face.Is90AngleRight)
             {
                 using var c = cropPercent(image, face, left, right, top, bottom);
-                return Helpers.RotateImage(c, 90f);
+                return Helpers.RotateImage(c, 270f);
             }
 
             if (face.Is90AngleLeft)
