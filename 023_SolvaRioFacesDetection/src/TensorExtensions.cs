@@ -41,28 +41,19 @@ namespace SolvaRio.Faces.Detection
             for (int i = 0; i < result.Length; i++)
             {
                 int[] fromIndex = new int[result.Dimensions.Length];
-                var prev_dim = 0;
 
                 var c_vol = 0;
 
                 for (int dim = 0; dim < result.Dimensions.Length; dim++)
                 {
-                    var size = dim == 0 ? (int)result.Length : result.Strides[dim - 1];
                     var curr_vol = result.Strides[dim];
 
                     if (dim != result.Dimensions.Length - 1)
-                        fromIndex[dim] = ((i - size * prev_dim) / curr_vol);
+                        fromIndex[dim] = ((i / curr_vol) % result.Dimensions[dim]);
                     else
-                        fromIndex[dim] = ((i - size * prev_dim) % result.Dimensions[dim]);
+                        fromIndex[dim] = (i % result.Dimensions[dim]);
 
                     fromIndex[dim] += slices[dim].Start;
-
-                    if (result.Dimensions[dim] == 1)
-                        prev_dim = 0;
-                    else if (prev_dim == 0)
-                        prev_dim = fromIndex[dim];
-                    else
-                        prev_dim *= fromIndex[dim];
                 }
 
                 // Source offset in row-major order; the last dimension has stride 1, so its index
