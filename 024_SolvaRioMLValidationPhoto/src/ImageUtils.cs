@@ -29,17 +29,17 @@ namespace SolvaRio.ML.Validation.Photo
 
                     using (Bitmap src = new Bitmap(stream))
                     { 
-                        // Resolutions above 96 DPI are reset to 96, because DrawImage scales by
-                        // DPI and the image would otherwise be drawn smaller than its pixel size.
-                        if (src.VerticalResolution > 96 || src.HorizontalResolution > 96)
+                        // Resolutions other than 96 DPI are reset to 96, because DrawImage scales by
+                        // DPI and the image would otherwise not be drawn at its pixel size.
+                        if (src.VerticalResolution != 96 || src.HorizontalResolution != 96)
                         {
                             src.SetResolution(96, 96);
                         }
 
                         Size size = src.Size;
                         // New canvas in the source pixel format, so the stride and byte layout
-                        // match the source.
-                        using (var dst = new Bitmap(size.Width + borderOffset, size.Height + borderOffset, src.PixelFormat))
+                        // match the source; indexed sources use a 32 bpp ARGB canvas instead.
+                        using (var dst = new Bitmap(size.Width + borderOffset, size.Height + borderOffset, GetCanvasFormat(src.PixelFormat)))
                         {
                             using (var graphics = Graphics.FromImage(dst))
                             {
@@ -100,7 +100,7 @@ namespace SolvaRio.ML.Validation.Photo
 
                 // This changes the caller's bitmap; the pixels are unchanged but the DPI remains
                 // 96 after the call.
-                if (bitmap.VerticalResolution > 96 || bitmap.HorizontalResolution > 96)
+                if (bitmap.VerticalResolution != 96 || bitmap.HorizontalResolution != 96)
                 {
                     bitmap.SetResolution(96, 96);
                 }
@@ -110,7 +110,7 @@ namespace SolvaRio.ML.Validation.Photo
 
                 Size size = bitmap.Size;
                 // The caller's bitmap is not disposed here; only the padded copy is.
-                using (var dst = new Bitmap(size.Width + borderOffset, size.Height + borderOffset, bitmap.PixelFormat))
+                using (var dst = new Bitmap(size.Width + borderOffset, size.Height + borderOffset, GetCanvasFormat(bitmap.PixelFormat)))
                 {
                     using (var graphics = Graphics.FromImage(dst))
                     {
@@ -152,6 +152,11 @@ namespace SolvaRio.ML.Validation.Photo
                 // Failures, including a null bitmap, are wrapped as ImageException.
                 throw new ImageException(ex);
             }
+        }
+
+        private static PixelFormat GetCanvasFormat(PixelFormat format)
+        {
+            return (format & PixelFormat.Indexed) != 0 ? PixelFormat.Format32bppArgb : format;
         }
         
     }

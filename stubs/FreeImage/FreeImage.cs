@@ -31,7 +31,7 @@ namespace FreeImageAPI
         /// Decodes an image of any format the native library reads (JPEG 2000 codestream or JP2,
         /// PNG, JPEG, BMP, TIFF ...), from the stream's position to its end. The format is found
         /// from the data. Throws BadImageFormatException when the data is no image the library can
-        /// read. The bitmap lives in native memory as long as the process.
+        /// read. The bitmap lives in native memory until UnloadEx frees it.
         /// </summary>
         public static FIBITMAP LoadFromStream(Stream stream)
         {
@@ -115,6 +115,14 @@ namespace FreeImageAPI
             {
                 if (converted != IntPtr.Zero) Native.FreeImage_Unload(converted);
             }
+        }
+
+        /// <summary>Frees the bitmap's native memory and clears the handle; a cleared handle is left alone.</summary>
+        public static void UnloadEx(ref FIBITMAP dib)
+        {
+            if (dib.Handle == IntPtr.Zero) return;
+            Native.FreeImage_Unload(dib.Handle);
+            dib = default(FIBITMAP);
         }
 
         /// <summary>Encodes a bitmap in memory; null when the library refuses it.</summary>
