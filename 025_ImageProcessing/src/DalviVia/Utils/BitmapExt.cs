@@ -64,7 +64,8 @@ namespace DalviVia.Utils
 
         public static Bitmap ToBitmap(this byte[] bytes)
         {
-            using (var ms = new MemoryStream(bytes))
+            // The stream is left open: GDI+ reads from it for the bitmap's lifetime.
+            var ms = new MemoryStream(bytes);
             {
                 return new Bitmap(ms);
             }
