@@ -230,18 +230,25 @@ namespace ImageProcessing
                return;
            }
 
-           FaceImg = new byte[len];
-
-           Task<int> tsize = pipe.ReadAsync(FaceImg, 0, FaceImg.Length, cToken);
-           tsize.Wait();
-           // A read that returns fewer bytes than announced counts as a failure, and FaceImg is
-           // cleared.
-           if (tsize.Result != len)
+           byte[] img = new byte[len];
+           int total = 0;
+           int read;
+           do
+           {
+               Task<int> tsize = pipe.ReadAsync(img, total, img.Length - total, cToken);
+               tsize.Wait();
+               read = tsize.Result;
+               total += read;
+           } while (read > 0 && total < len);
+           // If the pipe ends before all announced bytes arrive, it counts as a failure, and
+           // FaceImg is cleared.
+           if (total != len)
            {
                FaceImg = null;
-               GlobalLogger.Instance.Warning(string.Format("{0}:Wrong size: {1}-{2}", procName, len, tsize.Result));
+               GlobalLogger.Instance.Warning(string.Format("{0}:Wrong size: {1}-{2}", procName, len, total));
                return;
            }
+           FaceImg = img;
            GlobalLogger.Instance.Info("Face Detector: Success");
        }
 
