@@ -17,10 +17,17 @@ namespace ImageProcessing
                 using (var ms = new System.IO.MemoryStream(img))
                 {
                     var im = FreeImage.LoadFromStream(ms);
-                    using (var outStream = new System.IO.MemoryStream())
+                    try
                     {
-                        FreeImage.SaveToStream(im, outStream, FREE_IMAGE_FORMAT.FIF_JPEG);
-                        return outStream.ToArray();
+                        using (var outStream = new System.IO.MemoryStream())
+                        {
+                            FreeImage.SaveToStream(im, outStream, FREE_IMAGE_FORMAT.FIF_JPEG);
+                            return outStream.ToArray();
+                        }
+                    }
+                    finally
+                    {
+                        FreeImage.UnloadEx(ref im);
                     }
                 }
             }
