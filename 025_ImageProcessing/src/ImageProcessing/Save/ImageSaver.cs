@@ -336,10 +336,11 @@ namespace ImageProcessing.Save
                             using (var img = new Bitmap(imgStream))
                             {
                                 // With several images, Back is saved as Unrecognize_Back and Front
-                                // keeps the current name. Each side is skipped when its save flag
+                                // and other keys as Unrecognize. Each side is skipped when its save flag
                                 // is off.
                                 if (IsMoreTreeImage)
                                 {
+                                    path.NameScan = "Unrecognize";
                                     switch (image.Key)
                                     {
                                         case ImagesType.NormalBack:
@@ -417,7 +418,7 @@ namespace ImageProcessing.Save
                     NotificationManager.Instance.NotifyInfo(notify, "Scan completed");
 
                     if (ExternalConfig.EnableSaveFace)
-                        DetectAndSaveFace(new List<byte[]> { image }, path);
+                        DetectAndSaveFace(new List<byte[]> { image }, new FileHelper(ExternalConfig.PathSaveFace, ExternalConfig.PathToFace) { NameScan = "Face" });
                 }
             }
         }
