@@ -106,11 +106,18 @@ namespace DalviVia.LogsCollector
                     catch (IOException)
                     {
                         string filePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-                        Directory.CreateDirectory(filePath);
-                        var fi = new FileInfo(f);
-                        File.Copy(f, Path.Combine(filePath, Path.GetFileName(fi.FullName)));
-                        zip.CreateEntryFromFile(Path.Combine(filePath, Path.GetFileName(fi.FullName)), f);
-                        Directory.Delete(filePath, true);
+                        try
+                        {
+                            Directory.CreateDirectory(filePath);
+                            var fi = new FileInfo(f);
+                            File.Copy(f, Path.Combine(filePath, Path.GetFileName(fi.FullName)));
+                            zip.CreateEntryFromFile(Path.Combine(filePath, Path.GetFileName(fi.FullName)), f);
+                            Directory.Delete(filePath, true);
+                        }
+                        catch (Exception e)
+                        {
+                            _logs.Add(string.Format("Failed to compress file: {0} {1}", f, e));
+                        }
                     }
                     catch (Exception e)
                     {
