@@ -32,7 +32,7 @@ namespace SELVARIA.EseekUtils
                 var cts = new CancellationTokenSource(1500 * (Debugger.IsAttached ? 2 : 1));
 
                 //тайм-аут задачи на COM-порт
-                var tasks = portNames.Select(p => Task.Run(() => Seek(p, cts.Token), cts.Token)).ToArray();
+                var tasks = portNames.Select(p => Task.Run(() => Seek(p, cts.Token))).ToArray();
                 if (!Task.WaitAll(tasks, 1500)) 
                 {
                     GlobalLogger.Instance.Warning("E-Seek: Auto Search: 1.5s timeout");
