@@ -113,7 +113,17 @@ namespace SELVARIA.MainWorkItemBase {
 
         public void InitReadersOnSystemEvents(InitType initType) {
             if (IsConnecting) return;
-            Task.Run(() => InitReaders(initType));
+            Task.Run(() => {
+                try {
+                    InitReaders(initType);
+                } catch (Exception e) {
+                    ErrorHelper.Instance.ProcessException(e);
+                    if (IsConnecting) {
+                        IsConnecting = false;
+                        Ready();
+                    }
+                }
+            });
         }
 
         private void InitReaders(InitType initType) {
