@@ -158,7 +158,7 @@ namespace WizzForms.Tests.Selvaria
             root.OnDataLoaded(new UnrecognizedResult());
             root.OnDataLoaded(42);
 
-            Assert.Empty(root.Errors);
+            Assert.Equal(new[] { "unreadable" }, root.Errors);
             Assert.Equal(new[] { "P<UTO", string.Empty }, root.Cards.Select(c => c.Item1));
             Assert.Equal("ERIKSSON", root.Cards[0].Item2.LastName);
             Assert.Equal(TypeScan.Unknown, root.Cards[1].Item2.DataType);

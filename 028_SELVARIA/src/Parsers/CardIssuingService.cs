@@ -217,9 +217,12 @@ namespace SELVARIA.Parsers
         {
             GlobalLogger.Instance.Info("CardIssuingService.Process() IcardReaderResult");
             var card = result.Parse();
-            // A null card is dropped silently, so a failed reader parse publishes neither event.
+            // A null card is reported through CardParsingError with the raw reader output.
             if (card  == null)
+            {
+                OnCardParsingError(result.RawResult);
                 return;
+            }
 
             PublishResult(result.RawResult, card);
             GlobalLogger.Instance.Info("CardIssuingService.Process() IcardReaderResult - ok");
