@@ -31,15 +31,21 @@ namespace WizzForms.ContextMenu.LogExport
                         return;
                     }
                     _cfg.ExportLogFolderPath = loc;
-                    // UNC path and share name overwrite earlier values only when non-empty, so a
-                    // local folder keeps any previous network values.
+                    // UNC path and share name are cleared when empty, so a local folder
+                    // does not keep any previous network values.
                     var unc = NetworkUtils.GetUNCPath(loc);
                     var shareName = NetworkUtils.GetNetworkName(loc);
                     if (!string.IsNullOrEmpty(unc))
                         _cfg.UncExportLogFolderPath = unc;
+                    else
+                        _cfg.UncExportLogFolderPath = string.Empty;
                     if (!string.IsNullOrEmpty(shareName))
                     {
                         _cfg.NetworkNameExportLogFolderPath = shareName;
+                    }
+                    else
+                    {
+                        _cfg.NetworkNameExportLogFolderPath = string.Empty;
                     }
 
                     // One Save persists all three values together.
