@@ -188,11 +188,18 @@ namespace WizzForms.SendKeys
                     {
                         case "Key press":
                             // For "Key press" the first argument holds a serialized Hotkey in XML;
-                            // malformed or empty XML throws here, since this branch has no catch.
-                            StringReader stringReader = new StringReader(ExpressionInfo.Arguments[0]);
-                            XmlSerializer xmlSerializer = new XmlSerializer(typeof(Hotkey));
-                            Hotkey theHotkey = (Hotkey)xmlSerializer.Deserialize(stringReader);
-                            ret.AppendFormat(": KEY PRESS ({0})", theHotkey.String);
+                            // malformed or empty XML leaves the text as DELAY alone.
+                            try
+                            {
+                                StringReader stringReader = new StringReader(ExpressionInfo.Arguments[0]);
+                                XmlSerializer xmlSerializer = new XmlSerializer(typeof(Hotkey));
+                                Hotkey theHotkey = (Hotkey)xmlSerializer.Deserialize(stringReader);
+                                ret.AppendFormat(": KEY PRESS ({0})", theHotkey.String);
+                            }
+                            catch (Exception)
+                            {
+                                // Doesn't really matter
+                            }
                             break;
                         case "Time":
                             // A "Time" argument is shown as stored, so "500" prints as DELAY:
