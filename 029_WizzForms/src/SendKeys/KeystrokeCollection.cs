@@ -90,10 +90,13 @@ namespace WizzForms.SendKeys
                     _all.AddRange(CardFieldKeystrokes.ToList());
                     _all.AddRange(BuiltInFieldKeystrokes.ToList());
                     
-                    // _specialKeystrokes is filled only by the SpecialKeystrokes getter; until
-                    // that getter runs it is null and AddRange throws.
+                    // _specialKeystrokes is filled only by the SpecialKeystrokes getter, so that
+                    // getter is run first while it is still null.
+                    if (_specialKeystrokes == null)
+                    {
+                        var unused = SpecialKeystrokes;
+                    }
                     _all.AddRange(_specialKeystrokes);
-                    _all.AddRange(GetCustomHotkeys());
                 }
                 var currenKeystrokes = new List<Keystroke>(_all);
                 currenKeystrokes.AddRange(GetCustomHotkeys());
@@ -139,8 +142,6 @@ namespace WizzForms.SendKeys
                 // Matching needs both type and code; with duplicates the first wins, card fields
                 // coming before built-in fields, special keys and custom hotkeys.
                 ks = coll.FirstOrDefault(k => k.Type == info.Type && k.Code == info.Code);
-                // Replaces the cached All list with the one built here.
-                _all = allKS;
             }
             catch (Exception)
             {
