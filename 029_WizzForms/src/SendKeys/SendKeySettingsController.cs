@@ -451,7 +451,9 @@ namespace WizzForms.SendKeys
             var profile = rep.Get(filename);
             if (profile == null)
             {
-                CreateNewKeystrokeFile(GetNextFileName(DefaultPath), rep);
+                filename = GetNextFileName(DefaultPath);
+                CreateNewKeystrokeFile(filename, rep);
+                FileName = filename;
                 profile = rep.Get(filename);
             }
 
