@@ -1,4 +1,4 @@
-// Stand-in for the collection web service that DalviVia.DocumentCollector (007, CloudService)
+// Stand-in for the collection web service that DalviVia.DocumentCollector (CloudService)
 // uploads scan packages to; the real service is outside this program and cannot be had here.
 // It listens on http://127.0.0.1:<port>/, takes the POST of api/UtilityLog, stores the package
 // (the decoded fileBase64String bytes) and the request JSON under a new reference id, and answers

@@ -1,5 +1,5 @@
 // Stand-in replacement for the Composite UI Application Block (Microsoft.Practices.CompositeUI),
-// written from this program's callers in 028_SELVARIA and 029_WizzForms; only the members they use.
+// written from this program's callers in SELVARIA and WizzForms; only the members they use.
 using System;
 using System.Collections.Generic;
 using Microsoft.Practices.CompositeUI.SmartParts;
@@ -61,7 +61,7 @@ namespace Microsoft.Practices.CompositeUI
         /// <summary>
         /// Creates a TService (public parameterless constructor), builds it up in this work item
         /// (dependencies injected, [EventPublication] events wired) and registers it as TRegisterAs.
-        /// A service whose events publish topics, such as 028 CardIssuingService, is added this way.
+        /// A service whose events publish topics, such as SELVARIA's CardIssuingService, is added this way.
         /// </summary>
         public TService AddNew<TService, TRegisterAs>() where TService : TRegisterAs
         {
@@ -80,7 +80,7 @@ namespace Microsoft.Practices.CompositeUI
         }
     }
 
-    /// <summary>Objects built by a work item (029 SendKeysWorkItem builds its settings forms here).</summary>
+    /// <summary>Objects built by a work item (WizzForms's SendKeysWorkItem builds its settings forms here).</summary>
     public class ItemCollection
     {
         private readonly WorkItem _owner;
@@ -183,7 +183,7 @@ namespace Microsoft.Practices.CompositeUI
         }
     }
 
-    /// <summary>Named workspaces of a work item (028 MainWorkItemBase reads three of them).</summary>
+    /// <summary>Named workspaces of a work item (SELVARIA's MainWorkItemBase reads three of them).</summary>
     public class WorkspaceCollection
     {
         private readonly Dictionary<string, IWorkspace> _workspaces = new Dictionary<string, IWorkspace>();

@@ -1,5 +1,5 @@
 // Stand-in replacement for the FreeImage .NET wrapper (namespace FreeImageAPI), written from this
-// program's caller (025_ImageProcessing ImageUtils.ConvertJpg2ToJpg); only the members it uses.
+// program's caller (ImageProcessing ImageUtils.ConvertJpg2ToJpg); only the members it uses.
 // The work is handed on to the native FreeImage library of Debian's libfreeimage3
 // (libfreeimage.so.3) through its C API.
 using System;

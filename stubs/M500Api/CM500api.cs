@@ -1,5 +1,5 @@
 // Stands in for the E-Seek M500 scanner's device API class M500.api.CM500api, which wraps the
-// scanner's native Windows DLLs. Written from its only caller, 008 DalviVia.EseekM500
+// scanner's native Windows DLLs. Written from its only caller, DalviVia.EseekM500
 // (M500PageReader); only the members it uses. The device is a folder (see Device.cs): a card put
 // into it raises the events and fills the records below as the scanner would.
 using System;

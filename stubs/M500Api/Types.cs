@@ -1,6 +1,6 @@
 // Stands in for the data holders of the E-Seek M500 device API (namespace M500.api): the barcode,
 // magnetic-stripe and version records CM500api fills, and the event callback type. Only the members
-// 008 DalviVia.EseekM500 reads.
+// DalviVia.EseekM500 reads.
 namespace M500.api
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the ID screening web service that DalviVia.Screening.WebClient (016,
+// Stand-in for the ID screening web service that DalviVia.Screening.WebClient (its
 // ScreeningClient) calls; the real service is outside this program and cannot be had here.
 // It listens on http://127.0.0.1:<port>/ and serves the client's routes:
 //   GET  api/Customer/Services   the services of the data file, with the customer's status

@@ -1,5 +1,5 @@
 // Stand-in replacement for the Tesseract .NET wrapper (namespace Tesseract), written from this
-// program's callers (001_FaceDetector Orientator, 025_ImageProcessing OrientationDetector and
+// program's callers (FaceDetector Orientator, ImageProcessing OrientationDetector and
 // ScanImagesKeeper); only the members they use.
 namespace Tesseract
 {

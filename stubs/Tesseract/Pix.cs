@@ -1,5 +1,5 @@
 // Stand-in replacement for the Tesseract .NET wrapper's Pix image (namespace Tesseract), written
-// from this program's callers (001_FaceDetector Orientator, 025_ImageProcessing
+// from this program's callers (FaceDetector Orientator, ImageProcessing
 // OrientationDetector); only the members they use. The pixel work is done here in managed code.
 using System;
 using System.IO;

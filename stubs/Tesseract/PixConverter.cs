@@ -1,5 +1,5 @@
 // Stand-in replacement for the Tesseract .NET wrapper's PixConverter (namespace Tesseract),
-// written from this program's callers (001_FaceDetector Orientator, 025_ImageProcessing
+// written from this program's callers (FaceDetector Orientator, ImageProcessing
 // OrientationDetector); only the member they use.
 using System;
 using System.Drawing;

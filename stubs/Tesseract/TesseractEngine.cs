@@ -1,5 +1,5 @@
 // Stand-in replacement for the Tesseract .NET wrapper's TesseractEngine (namespace Tesseract),
-// written from this program's callers (001_FaceDetector Orientator, 025_ImageProcessing
+// written from this program's callers (FaceDetector Orientator, ImageProcessing
 // OrientationDetector); only the members they use. The work is handed on to Debian's `tesseract`
 // command line program (packages tesseract-ocr, and tesseract-ocr-osd for orientation).
 using System;

@@ -27,11 +27,11 @@ using ScanResult = SolvaRio.Authentication.ScanResult;
 namespace WizzForms.Tests.Authentication
 {
     /// <summary>
-    /// The authentication SDK (021) talks to the Authentication Host over a named pipe in frames
+    /// The authentication SDK (SolvaRio.Authentication.SDK) talks to the Authentication Host over a named pipe in frames
     /// of a 4-byte length and a payload; here the host is the stand-in (stubs/AuthenticationHost),
     /// started from its install folder (bin) as the real one, or a pipe server of the test's own
     /// that never answers, or nothing at all. Each test has a pipe name of its own (a Unix socket
-    /// file under /tmp on Linux, used again by the next run). The validator (010) finds the host
+    /// file under /tmp on Linux, used again by the next run). The validator (DalviVia.InternalValidation) finds the host
     /// in the folder of the running program (bin) and uses the plain pipe name.
     /// </summary>
     public class AuthenticationTests

@@ -27,7 +27,7 @@ namespace WizzForms.Tests.CardOutput
     using WorkItem = Microsoft.Practices.CompositeUI.WorkItem;
 
     /// <summary>
-    /// The card's ways out of the main program (029): the CSV/XML scan log, the COM writer's text,
+    /// The card's ways out of the main program: the CSV/XML scan log, the COM writer's text,
     /// the TWAIN scan, the database check, the encryption of stored fields and the credit card
     /// window's controller. Settings are changed in memory and put back; the settings files the
     /// tests make are removed.

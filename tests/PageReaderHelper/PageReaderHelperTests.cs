@@ -15,7 +15,7 @@ using Xunit;
 namespace WizzForms.Tests.PageReaderHelper
 {
     /// <summary>
-    /// The page-reader helper process (005) run as a process against the SDK stand-in's glass
+    /// The page-reader helper process (GemaltoPageReader) run as a process against the SDK stand-in's glass
     /// (HelperSession), then its decoding and command rules through its own classes.
     /// </summary>
     public class PageReaderHelperTests

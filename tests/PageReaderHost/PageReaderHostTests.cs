@@ -18,7 +18,7 @@ using Xunit;
 namespace WizzForms.Tests.PageReaderHost
 {
     /// <summary>
-    /// The host side of the page reader (013) without its ReaderServer, which owns a ScanProcessor
+    /// The host side of the page reader (DalviVia.Readers.Gemalto.PageReader.ProcessHandler) without its ReaderServer, which owns a ScanProcessor
     /// and so cannot be loaded under Mono: its process controller and its two pipe ends, run with
     /// the real helper (bin/GemaltoPageReader.exe, started by ProcessFactory) against the SDK
     /// stand-in's glass, in the order ReaderServer calls them; then the rules of its result,

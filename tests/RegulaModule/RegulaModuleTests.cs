@@ -12,7 +12,7 @@ using PageReaderSettings = DalviVia.PageReader.AssemblySettings;
 namespace WizzForms.Tests.RegulaModule
 {
     /// <summary>
-    /// The document reader's result parser (015 RegulaCardReaderResult). Under Mono only the
+    /// The document reader's result parser (DalviVia.RegulaModule's RegulaCardReaderResult). Under Mono only the
     /// parser loads: RegulaCardReader cannot be made (its Initialize creates the scan processor,
     /// which holds a WPF window), so the reader's creation by CardReaderFactory, its scans and its
     /// OCR of other readers' images only compile here; and Parse() first shows a WPF notification,

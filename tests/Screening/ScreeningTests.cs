@@ -19,7 +19,7 @@ using Xunit;
 namespace WizzForms.Tests.Screening
 {
     /// <summary>
-    /// The screening (DalviVia.Screening over the web client, 016) against the stand-in screening
+    /// The screening (DalviVia.Screening over the web client, DalviVia.Screening.WebClient) against the stand-in screening
     /// service (stubs/ScreeningService) on 127.0.0.1, which searches tests/Screening/offenders.json;
     /// the settings point the client there in memory only.
     /// </summary>

@@ -21,7 +21,7 @@ using ICardIssuingService = Shared.ICardIssuingService;
 namespace WizzForms.Tests.Selvaria
 {
     /// <summary>
-    /// 028 SELVARIA: the card parser service on the CAB stand-in, the reader manager with the
+    /// SELVARIA: the card parser service on the CAB stand-in, the reader manager with the
     /// plug-in readers and the page-reader serials, the scan saving services, the error details and
     /// the E-Seek M280 hub channel. Reader (and so the serial-port menu commands) holds the WPF
     /// waiting window and cannot be loaded under Mono; those paths are not run here.
@@ -323,9 +323,9 @@ namespace WizzForms.Tests.Selvaria
         }
 
         /// <summary>
-        /// The page reader (013), the Regula reader (015) and the E-Seek M500 (008) own a scan
+        /// The page reader (DalviVia.Readers.Gemalto.PageReader.ProcessHandler), the Regula reader (DalviVia.RegulaModule) and the E-Seek M500 (DalviVia.EseekM500) own a scan
         /// processor, which holds a WPF window and cannot be loaded under Mono; the manager is run
-        /// from a copy of the program's folder without them, the swipe reader's plug-in (014)
+        /// from a copy of the program's folder without them, the swipe reader's plug-in (DalviVia.Readers.Gemalto.SwipeReader)
         /// being there.
         /// </summary>
         [Fact]

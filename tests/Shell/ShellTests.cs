@@ -23,7 +23,7 @@ using CabWorkItem = Microsoft.Practices.CompositeUI.WorkItem;
 namespace WizzForms.Tests.Shell
 {
     /// <summary>
-    /// The main program's start, tray menu and licence screens (029). Under Mono the root work
+    /// The main program's start, tray menu and licence screens (WizzForms). Under Mono the root work
     /// item (WizzForms.WorkItem) holds a WPF window and cannot be loaded, and so cannot the
     /// commands whose constructors take it: the start is run up to that point, the profile and
     /// TWAIN jobs run through the keystroke work item under a CAB root, and the menu commands'

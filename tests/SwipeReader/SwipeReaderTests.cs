@@ -11,7 +11,7 @@ using Xunit;
 namespace WizzForms.Tests.SwipeReader
 {
     /// <summary>
-    /// The swipe reader plug-in (014) as 028's CardReaderFactory creates it: loaded by its
+    /// The swipe reader plug-in (DalviVia.Readers.Gemalto.SwipeReader) as SELVARIA's CardReaderFactory creates it: loaded by its
     /// assembly name from bin, constructed with the Action&lt;object&gt; callback, on the SDK
     /// stand-in's swipe module (swipe.txt and the items of the glass's swipe folder). Each run
     /// happens in a fresh application domain, since parsing writes the holder's details to the

@@ -30,7 +30,7 @@ namespace WizzForms.Tests.DalviViaUtils
                 AssemblyUtilsSettings.Default.ScanCount = 7;
                 FileNameFormatter.NameStation = "Gate 1";
 
-                // As 025 PathUtilities builds the per-scan paths and ActualSaver fills them in.
+                // As ImageProcessing's PathUtilities builds the per-scan paths and ActualSaver fills them in.
                 string pathToImage = new FileHelper("/images", Saver.GetFileName(ESaveState.Default), "") { NameScan = "{0}" }.GetFullPath();
                 var unrecognized = new FileHelper("/images", Saver.GetFileName(ESaveState.Unknown)) { NameScan = "Unrecognize_Back" };
                 string customImage = new FileNameFormatter { directory = "/images", type = EOutputFileType.Document, key = "{0}" }.GetFileName();

@@ -17,7 +17,7 @@ using ScreeningSettings = DalviVia.Screening.AssemblySettings;
 namespace WizzForms.Tests.Validation
 {
     /// <summary>
-    /// The combined verdict after a scan (019 ValidationResultKeeper): the validator's result
+    /// The combined verdict after a scan (DalviVia.ValidationServices's ValidationResultKeeper): the validator's result
     /// (a validator of the test's own in ValidationContainer), the screening's (the stand-in
     /// screening service) and the parser, expiry and age flags, set as the main program sets them.
     /// </summary>

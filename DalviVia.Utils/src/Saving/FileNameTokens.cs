@@ -6,7 +6,7 @@ namespace DalviVia.Utils.Saving
 {
     /// <summary>
     /// The words that file-name templates and custom formats are made of. A template is text in
-    /// which these words stand bare (as 029 replaces "TimeAMPM" in its names); at each place the
+    /// which these words stand bare (as WizzForms replaces "TimeAMPM" in its names); at each place the
     /// longest word wins, so "TimeAMPM" is never read as "Time" and "AMPM". Everything else is
     /// kept, less the characters a Windows file name cannot hold and the braces (a name is later
     /// used as a format string, where "{0}" is the only placeholder).

@@ -1,5 +1,5 @@
 // Stand-in replacement for the Composite UI Application Block (Microsoft.Practices.CompositeUI),
-// written from this program's callers in 028_SELVARIA and 029_WizzForms; only the members they use.
+// written from this program's callers in SELVARIA and WizzForms; only the members they use.
 using System;
 
 namespace Microsoft.Practices.CompositeUI.EventBroker

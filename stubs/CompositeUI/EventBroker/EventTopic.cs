@@ -1,5 +1,5 @@
 // Stand-in replacement for the Composite UI Application Block (Microsoft.Practices.CompositeUI),
-// written from this program's callers in 028_SELVARIA and 029_WizzForms; only the members they use.
+// written from this program's callers in SELVARIA and WizzForms; only the members they use.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -25,7 +25,7 @@ namespace Microsoft.Practices.CompositeUI.EventBroker
 
         /// <summary>
         /// Fires with the scope Descendants: workItem's subscribers and those of its children.
-        /// 029's menu commands fire this way on the root for topics that only the child
+        /// WizzForms's menu commands fire this way on the root for topics that only the child
         /// SendKeysWorkItem subscribes to (gap G1: CAB has no 3-argument Fire).
         /// </summary>
         public void Fire(object sender, EventArgs e, WorkItem workItem)

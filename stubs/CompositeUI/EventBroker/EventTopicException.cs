@@ -1,5 +1,5 @@
 // Stand-in replacement for the Composite UI Application Block (Microsoft.Practices.CompositeUI),
-// written from this program's callers in 028_SELVARIA and 029_WizzForms; only the members they use.
+// written from this program's callers in SELVARIA and WizzForms; only the members they use.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,7 +8,7 @@ namespace Microsoft.Practices.CompositeUI.EventBroker
 {
     /// <summary>
     /// Thrown by a firing after every reached subscriber has run, when one or more of them threw.
-    /// Exceptions holds what they threw, in the order they ran (028 ErrorHelper formats them);
+    /// Exceptions holds what they threw, in the order they ran (SELVARIA's ErrorHelper formats them);
     /// InnerException is the first of them.
     /// </summary>
     public class EventTopicException : Exception

@@ -1,7 +1,7 @@
 // Stand-in replacement for the Composite UI Application Block (Microsoft.Practices.CompositeUI),
-// written from this program's callers in 028_SELVARIA and 029_WizzForms; only the members they use.
+// written from this program's callers in SELVARIA and WizzForms; only the members they use.
 //
-// Namespace (gap G2): 029 SendKeys/SendKeysWorkItem.cs names the type UIExtensionSite but imports
+// Namespace: WizzForms's SendKeys/SendKeysWorkItem.cs names the type UIExtensionSite but imports
 // only Microsoft.Practices.CompositeUI.EventBroker, .Utility and .SmartParts (and no
 // Microsoft.Practices.CompositeUI.UIElements). The two site types therefore live in .SmartParts,
 // the one of those namespaces that is about UI, so that file compiles as it is.
@@ -13,7 +13,7 @@ namespace Microsoft.Practices.CompositeUI.SmartParts
 {
     /// <summary>
     /// A menu place registered under a name. The only kind of site the program registers is a
-    /// ToolStripItemCollection (029 WorkItem: a menu item's DropDownItems), so the site works on it
+    /// ToolStripItemCollection (WizzForms's WorkItem: a menu item's DropDownItems), so the site works on it
     /// directly (gap G3: no adapter factories).
     /// </summary>
     public class UIExtensionSite
@@ -49,7 +49,7 @@ namespace Microsoft.Practices.CompositeUI.SmartParts
         }
     }
 
-    /// <summary>The sites of one work item (029 reaches them as RootWorkItem.UIExtensionSites).</summary>
+    /// <summary>The sites of one work item (WizzForms reaches them as RootWorkItem.UIExtensionSites).</summary>
     public class UIExtensionSiteCollection
     {
         private readonly Dictionary<string, UIExtensionSite> _sites = new Dictionary<string, UIExtensionSite>();
