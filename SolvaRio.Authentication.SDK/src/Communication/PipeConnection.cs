@@ -88,7 +88,7 @@ namespace SolvaRio.Authentication.SDK.Communication
 
             using (var timeoutSource = new CancellationTokenSource(timeout))
             {
-                var preristName = typeof(TResponse).Name;
+                var responseTypeName = typeof(TResponse).Name;
                 var channel = Channel.CreateUnbounded<object>();
                 var reqId = request.RequestId;
 
@@ -98,7 +98,7 @@ namespace SolvaRio.Authentication.SDK.Communication
                     reqId = request.RequestId;
                 }
 
-                _responsesChannels.TryAdd((preristName, reqId), channel);
+                _responsesChannels.TryAdd((responseTypeName, reqId), channel);
 
                 try
                 {
@@ -137,7 +137,7 @@ namespace SolvaRio.Authentication.SDK.Communication
                     }
                     finally
                     {
-                        _responsesChannels.TryRemove((preristName, reqId), out _);
+                        _responsesChannels.TryRemove((responseTypeName, reqId), out _);
                     }
                 }
 
@@ -304,10 +304,10 @@ namespace SolvaRio.Authentication.SDK.Communication
 
                     if (obj is IResponse response)
                     {
-                        var preristName = type.Name;
+                        var responseTypeName = type.Name;
                         var reqId = response.RequestId;
 
-                        if (_responsesChannels.TryGetValue((preristName, reqId), out var channel))
+                        if (_responsesChannels.TryGetValue((responseTypeName, reqId), out var channel))
                         {
                             await channel.Writer.WriteAsync(obj);
                             return;
