@@ -23,7 +23,6 @@ namespace SolvaRio.Authentication.SDK.Communication
         private Action<ProcessingError> _errorDelegate;
         private Action<ProcessingStatus> _processingStatusDelegate;
         private Action<AuthenticationResponse> _deviceProcessingCompletedDelegate;
-        private string ProcessingStatusNotification;
         private string _host;
         internal event EventHandler Connected;
         internal event EventHandler Disconnected;
