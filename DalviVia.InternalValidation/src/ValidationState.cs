@@ -201,10 +201,10 @@ namespace DalviVia.InternalValidation
                 // A field passes (0) when its confidence meets the threshold; a missing confidence
                 // gives 2, any other shortfall 1. Lifted comparison with null is false, so null
                 // never reaches 0.
-                var regionConfidence = crossMatch.Confidence >= threshold ? 0 : (crossMatch.Confidence == null ? 2 : 1);
+                var codeResult = crossMatch.Confidence >= threshold ? 0 : (crossMatch.Confidence == null ? 2 : 1);
 
                 crossMatchResults.Add(new CrossMatchResult(crossMatch.FieldName, crossMatch.Item1.DataSourceString.ToUpper(), crossMatch.Item2.DataSourceString.ToUpper(), crossMatch.Item1.Value,
-                    crossMatch.Item2.Value, (float?)crossMatch.Confidence, regionConfidence
+                    crossMatch.Item2.Value, (float?)crossMatch.Confidence, codeResult
                 ));
             }
 
