@@ -320,14 +320,14 @@ namespace DalviVia.InternalValidation
                 GlobalLogger.Instance.Warning($"Template not found \"{tRes.Description}\"");
             }
 
-            var tst = new Dictionary<string, object>();
+            var additionalData = new Dictionary<string, object>();
 
             if (testResult.Confidence.HasValue)
-                tst["Confidence"] = testResult.Confidence.Value;
+                additionalData["Confidence"] = testResult.Confidence.Value;
 
             // AdditionalData is set only when there is a confidence, leaving it null otherwise.
-            if (tst.Count > 0)
-                tRes.AdditionalData = tst;
+            if (additionalData.Count > 0)
+                tRes.AdditionalData = additionalData;
 
             if (testResult.Name.Contains("Template Match"))
             {
@@ -353,7 +353,7 @@ namespace DalviVia.InternalValidation
         /// </summary>
         private void ProcessImageTestResult(ValidationTestResult tRes, AuthenticationTestResult testResult)
         {
-            var tst = new Dictionary<string, object>();
+            var additionalData = new Dictionary<string, object>();
             var imageType = testResult.ImageData?.ImageType;
             if (imageType.HasValue)
             {
@@ -370,12 +370,12 @@ namespace DalviVia.InternalValidation
 
                 var processedInfoImageInfo = _response.ProcessedInfo.GetImageDetails(testResult.ImageData.ImageType);
                 // Orientation defaults to 0 when no details exist for the image type.
-                tst["Orientation"] = processedInfoImageInfo != null ? (byte)processedInfoImageInfo.Orientation : (byte)0;
+                additionalData["Orientation"] = processedInfoImageInfo != null ? (byte)processedInfoImageInfo.Orientation : (byte)0;
             }
             
 
-            if (tst.Count > 0)
-                tRes.AdditionalData = tst;
+            if (additionalData.Count > 0)
+                tRes.AdditionalData = additionalData;
 
             var frame = testResult.ImageData?.Frame;
             if (frame is not null)
