@@ -366,7 +366,7 @@ namespace DalviVia.InternalValidation
             {
                 //there are cases when no document was found, therefore there is only an OCR (ImageType.Unknown) image 
                 if (_response.ProcessedInfo.ProcessedImages != null && imageType != null)                                                         
-                                    tRes.OriginalImage = _response.ProcessedInfo.ProcessedImages.TryGetValue(imageType.Value, out var ms) ? ms : null;
+                                    tRes.OriginalImage = _response.ProcessedInfo.ProcessedImages.TryGetValue(imageType.Value, out var processedImage) ? processedImage : null;
 
                 var processedInfoImageInfo = _response.ProcessedInfo.GetImageDetails(testResult.ImageData.ImageType);
                 // Orientation defaults to 0 when no details exist for the image type.
