@@ -204,7 +204,7 @@ namespace DalviVia.InternalValidation
                 var codeResult = crossMatch.Confidence >= threshold ? 0 : (crossMatch.Confidence == null ? 2 : 1);
 
                 crossMatchResults.Add(new CrossMatchResult(crossMatch.FieldName, crossMatch.Item1.DataSourceString.ToUpper(), crossMatch.Item2.DataSourceString.ToUpper(), crossMatch.Item1.Value,
-                    crossMatch.Item2.Value, (float?)crossMatch.Confidence, codeResult
+                    crossMatch.Item2.Value, crossMatch.Confidence, codeResult
                 ));
             }
 
