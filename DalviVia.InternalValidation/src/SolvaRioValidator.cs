@@ -332,9 +332,9 @@ namespace DalviVia.InternalValidation
 
                 scanResult.RawItems = rawData;
 
-                var readerInfo = ReaderTypeConverter(_readerType);
-                if (readerInfo != null)
-                    scanResult.ReaderInfo = new ReaderInfo() {ReaderType = readerInfo.Value};
+                var engineReaderType = ReaderTypeConverter(_readerType);
+                if (engineReaderType != null)
+                    scanResult.ReaderInfo = new ReaderInfo() {ReaderType = engineReaderType.Value};
 
                 // The collected card data is cleared before the request goes out, so a failed
                 // submit needs the data to be set again.
