@@ -77,10 +77,10 @@ namespace DalviVia.Screening.WebClient
                     var task = client.SendAsync(request);
                     // Blocks on the result; SendAsync faults surface here as AggregateException
                     // and land in the catch below.
-                    var service = task.Result;
+                    var response = task.Result;
 
-                    HttpStatusCode code = service.StatusCode;
-                    var resultAsString = service.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    HttpStatusCode code = response.StatusCode;
+                    var resultAsString = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     // A 200 with an empty or whitespace body still counts as an invalid token.
                     if (!string.IsNullOrWhiteSpace(resultAsString))
                     {
