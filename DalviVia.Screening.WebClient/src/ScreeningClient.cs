@@ -153,8 +153,7 @@ namespace DalviVia.Screening.WebClient
                     {
                         // A JSON "null" body deserializes to null for reference types, so callers
                         // can receive null despite a 200.
-                        var obj = JsonConvert.DeserializeObject<T>(resultAsString);
-                        return obj;
+                        return JsonConvert.DeserializeObject<T>(resultAsString);
                     }
                     else
                     {
