@@ -55,9 +55,9 @@ namespace DalviVia.ValidationServices.UI.ValidationDetails
         {
             var group = e.NewValue as ValidationGroupsModel;
             if (group?.Test != null)
-                this.SelectedItemHelper.Content = (e.NewValue as ValidationGroupsModel).Test;
+                this.SelectedItemHelper.Content = group.Test;
             else if (group?.Tests != null)
-                this.SelectedItemHelper.Content = (e.NewValue as ValidationGroupsModel)?.Tests.FirstOrDefault();
+                this.SelectedItemHelper.Content = group.Tests.FirstOrDefault();
             else this.SelectedItemHelper.Content = e.NewValue;
         }
 
