@@ -90,8 +90,8 @@ namespace DalviVia.ValidationServices.UI.ValidationShortDetails
             try
             {
                 Hide?.Invoke();
-                var ww = new ValidationDetailsV { DataContext = new ValidationDetailsVM () };
-                ww.ShowDialog();
+                var detailsWindow = new ValidationDetailsV { DataContext = new ValidationDetailsVM () };
+                detailsWindow.ShowDialog();
                 Close?.Invoke();
             }
             catch (Exception exc)
