@@ -2,6 +2,7 @@ using System;
 using System.Windows.Threading;
 using DalviVia.UI;
 using DalviVia.Utils;
+using DalviVia.Validation.Common;
 using DalviVia.WF.Logging;
 using DalviVia.PageReader;
 using DalviVia.ValidationServices.UI.ValidationDetails;
@@ -74,9 +75,8 @@ namespace DalviVia.ValidationServices.UI.ValidationShortDetails
 
                 CodeResult = (int)code.Item1;
                 CodeResultText = code.Item2;
-                // Result code 1 is the failure case that opens the details automatically when the
-                // setting allows it.
-                if (_cfg.AutoShowDetailsForFailed && CodeResult == 1)
+                // A failed result opens the details automatically when the setting allows it.
+                if (_cfg.AutoShowDetailsForFailed && CodeResult == (int)EGeneralResult.Failure)
                     Dispatcher.Invoke(ViewDetails);
             });
         }
