@@ -40,7 +40,7 @@ namespace DalviVia.WF.Logging
         /// </summary>
         public static int GetLogLvl(string fileName)
         {
-            int minimumLogLvl = 3;
+            int defaultLogLvl = 3;
             int logWasNotGet = -1;
 
             try
@@ -56,7 +56,7 @@ namespace DalviVia.WF.Logging
 
                 if (string.IsNullOrEmpty(content))
                 {
-                    return minimumLogLvl;
+                    return defaultLogLvl;
                 }
 
                 if (int.TryParse(content, out int logLvl))
@@ -67,11 +67,11 @@ namespace DalviVia.WF.Logging
                     }
                     else
                     {
-                        return minimumLogLvl;
+                        return defaultLogLvl;
                     }
                 }
 
-                return minimumLogLvl;
+                return defaultLogLvl;
             }
             catch (Exception)
             {
