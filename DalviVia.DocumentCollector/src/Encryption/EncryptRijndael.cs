@@ -46,9 +46,9 @@ namespace DalviVia.DocumentCollector.Encryption
 
                         // CreateEncryptor without arguments uses the instance's own random key and
                         // IV, the same ones written to the header above.
-                        ICryptoTransform aesTransform = rijndaelManaged.CreateEncryptor();
+                        ICryptoTransform rijndaelTransform = rijndaelManaged.CreateEncryptor();
 
-                        using (CryptoStream cryptoStream = new CryptoStream(ms, aesTransform, CryptoStreamMode.Write))
+                        using (CryptoStream cryptoStream = new CryptoStream(ms, rijndaelTransform, CryptoStreamMode.Write))
                         {
                             int blockBytes = rijndaelManaged.BlockSize / 8;
                             byte[] block = new byte[blockBytes];
