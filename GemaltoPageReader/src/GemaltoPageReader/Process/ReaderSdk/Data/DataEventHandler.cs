@@ -184,38 +184,38 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.ReaderSdk.Data
                 case MMM.Readers.FullPage.DataType.DT_RF_EIDAS_PLACE_OF_BIRTH:
                     if (obj is MMM.Readers.FullPage.EIDASGeneralPlace)
                     {
-                        var isPerson = (MMM.Readers.FullPage.EIDASGeneralPlace)obj;
+                        var placeOfBirth = (MMM.Readers.FullPage.EIDASGeneralPlace)obj;
                         CreateRfid();
                         // Every alternative of the place choice is stored; GeneralPlaceChoice
                         // tells the reader which of them is meaningful.
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"GeneralPlaceChoice"}", isPerson.GeneralPlaceChoice.ToString());
+                            $"{code}_{"GeneralPlaceChoice"}", placeOfBirth.GeneralPlaceChoice.ToString());
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"FreeTextPlace"}", new string(isPerson.Choice.FreeTextPlace));
+                            $"{code}_{"FreeTextPlace"}", new string(placeOfBirth.Choice.FreeTextPlace));
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"NoPlaceInfo"}", new string(isPerson.Choice.NoPlaceInfo));
+                            $"{code}_{"NoPlaceInfo"}", new string(placeOfBirth.Choice.NoPlaceInfo));
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"City"}", new string(isPerson.Choice.StructuredPlace.City));
+                            $"{code}_{"City"}", new string(placeOfBirth.Choice.StructuredPlace.City));
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"Country"}", new string(isPerson.Choice.StructuredPlace.Country));
+                            $"{code}_{"Country"}", new string(placeOfBirth.Choice.StructuredPlace.Country));
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"State"}", new string(isPerson.Choice.StructuredPlace.State));
+                            $"{code}_{"State"}", new string(placeOfBirth.Choice.StructuredPlace.State));
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"Street"}", new string(isPerson.Choice.StructuredPlace.Street));
+                            $"{code}_{"Street"}", new string(placeOfBirth.Choice.StructuredPlace.Street));
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"ZipCode"}", new string(isPerson.Choice.StructuredPlace.ZipCode));
+                            $"{code}_{"ZipCode"}", new string(placeOfBirth.Choice.StructuredPlace.ZipCode));
                     }
                     break;
                 case MMM.Readers.FullPage.DataType.DT_RF_EIDAS_PLACE_OF_RESIDENCE:
                     if (obj is MMM.Readers.FullPage.EIDASPlaceOfResidence)
                     {
-                        var isResidence = (MMM.Readers.FullPage.EIDASPlaceOfResidence)obj;
+                        var placeOfResidence = (MMM.Readers.FullPage.EIDASPlaceOfResidence)obj;
                         CreateRfid();
                         Scan.RfidData.Properties.Add(
-                            $"{code}_{"ResidenceChoice"}", isResidence.ResidenceChoice.ToString());
+                            $"{code}_{"ResidenceChoice"}", placeOfResidence.ResidenceChoice.ToString());
                         // The single-residence fields are written before the list, and the list
                         // entries are keyed with their index, such as "..._0_City".
-                        var single = isResidence.Choice.Residence;
+                        var single = placeOfResidence.Choice.Residence;
                         Scan.RfidData.Properties.Add(
                             $"{code}_{"GeneralPlaceChoice"}", single.GeneralPlaceChoice.ToString());
                         Scan.RfidData.Properties.Add(
@@ -233,9 +233,9 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.ReaderSdk.Data
                         Scan.RfidData.Properties.Add(
                             $"{code}_{"ZipCode"}", new string(single.Choice.StructuredPlace.ZipCode));
                         // Residences must not be null, or reading Length throws.
-                        for (int i = 0; i < isResidence.Choice.MultipleResidences.Residences.Length; i++)
+                        for (int i = 0; i < placeOfResidence.Choice.MultipleResidences.Residences.Length; i++)
                         {
-                            single = isResidence.Choice.MultipleResidences.Residences[i];
+                            single = placeOfResidence.Choice.MultipleResidences.Residences[i];
                             Scan.RfidData.Properties.Add(
                                 $"{code}_{i}_{"GeneralPlaceChoice"}", single.GeneralPlaceChoice.ToString());
                             Scan.RfidData.Properties.Add(
