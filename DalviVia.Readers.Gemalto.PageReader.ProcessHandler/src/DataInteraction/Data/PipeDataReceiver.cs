@@ -54,11 +54,11 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Dat
                 if (string.IsNullOrEmpty(data))
                     return null;
 
-                var dataType = JsonConvert.DeserializeObject<ReaderTransferObject>(
+                var transferObject = JsonConvert.DeserializeObject<ReaderTransferObject>(
                     data, new ReaderTransferJsonConverter());
 
-                key = dataType.Key;
-                switch (dataType.Key)
+                key = transferObject.Key;
+                switch (transferObject.Key)
                 {
                     case "ScanStarted":
                         OnScanStart?.Invoke();
@@ -66,17 +66,17 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Dat
                     case "ScanReady":
                         // Messages whose Data is not of the expected type are dropped without
                         // logging.
-                        if (!(dataType.Data is ScanRawResult rawScan))
+                        if (!(transferObject.Data is ScanRawResult rawScan))
                             break;
                         OnScan?.Invoke(rawScan);
                         break;
                     case "ConnectedToReader":
-                        if (!(dataType.Data is ReaderType reader))
+                        if (!(transferObject.Data is ReaderType reader))
                             break;
                         OnReadyConnected?.Invoke(reader);
                         break;
                     case "Error":
-                        GlobalLogger.Instance.Error(dataType.Data.ToString());
+                        GlobalLogger.Instance.Error(transferObject.Data.ToString());
                         break;
                     case "EndListening":
                         // Lets the helper stop the listener from its side; the pipe stays open
