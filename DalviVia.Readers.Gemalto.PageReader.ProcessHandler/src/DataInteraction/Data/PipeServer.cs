@@ -112,15 +112,15 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Dat
                 {
                     // ReadLineAsync yields null at end of stream: the other end has closed, so
                     // listening ends.
-                    Task<string> r = _sreader.ReadLineAsync();
+                    Task<string> readLine = _sreader.ReadLineAsync();
                     // Waiting with the token lets EndListening stop a pending read. The resulting
                     // OperationCanceledException is swallowed below.
-                    r.Wait(_tokenSource.Token);
-                    if (r.Result == null) break;
+                    readLine.Wait(_tokenSource.Token);
+                    if (readLine.Result == null) break;
                     Thread.Sleep(50);
                     // Each line is handled on its own task so slow handlers do not hold up
                     // reading. Lines can therefore be handled out of order.
-                    new Task(() => { OnData?.Invoke(r.Result); }).Start();
+                    new Task(() => { OnData?.Invoke(readLine.Result); }).Start();
 
                 }
             }

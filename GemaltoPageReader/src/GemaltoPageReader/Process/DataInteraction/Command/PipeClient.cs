@@ -102,13 +102,13 @@ namespace DalviVia.Readers.GemaltoPageReader.Process.DataInteraction.Command
             {
                 while (!_tokenSource.IsCancellationRequested)
                 {
-                    var blob = _sreader.ReadLineAsync();
+                    var readLine = _sreader.ReadLineAsync();
                     // Waiting on the token lets Dispose interrupt the blocked read. The
                     // ReadLineAsync task itself is not cancelled.
-                    blob.Wait(_tokenSource.Token);
+                    readLine.Wait(_tokenSource.Token);
                     // At end of stream Result is null: the other end has closed, so listening ends.
-                    if (blob.Result == null) break;
-                    OnData?.Invoke(blob.Result);
+                    if (readLine.Result == null) break;
+                    OnData?.Invoke(readLine.Result);
                 }
             }
             catch (OperationCanceledException) { }
