@@ -73,8 +73,8 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler.DataInteraction.Com
                         // third parses as true. For example "Calibrate", "CALIBRATION_NONE",
                         // "false" sends Calibrate:CALIBRATION_NONE:False. Convert.ToBoolean throws
                         // on other text, which is caught below.
-                        bool paramExist = ((args.Length == 3) && System.Convert.ToBoolean(args[2]));
-                        server?.Write($"{cmdName}:{data}:{paramExist}");
+                        bool shouldUpdate = ((args.Length == 3) && System.Convert.ToBoolean(args[2]));
+                        server?.Write($"{cmdName}:{data}:{shouldUpdate}");
                         break;
                     case "Exit":
                         server?.WriteLineAsync(cmdName);
