@@ -172,12 +172,12 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
                 // Both pipe servers start listening before either wait, so the helper can open
                 // them in either order. The waits have no timeout and block until both connections
                 // complete or fault.
-                var r0 = _receiver.InitAsync();
+                var receiverInit = _receiver.InitAsync();
 
                 _commander = new PipeCommandSender();
-                var r1 = _commander.InitAsync();
-                r0?.Wait();
-                r1?.Wait();
+                var commanderInit = _commander.InitAsync();
+                receiverInit?.Wait();
+                commanderInit?.Wait();
 
                 // Succeeds only if both pipes report a connection.
                 return ((_commander?.Connected ?? false) && (_receiver?.Connected ?? false));
@@ -353,11 +353,11 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
 
         public string[] GetAvailableReaders()
         {
-            var readers = ReaderUtils.GetAvailablePageReaders(out int cnt);
+            var readers = ReaderUtils.GetAvailablePageReaders(out int errorCode);
             // The out value is an error code. A non-zero code is logged, but the list is still
             // returned.
-            if (cnt != 0)
-                GlobalLogger.Instance.Error($"GetAvailablePageReaders: err code = {cnt}");
+            if (errorCode != 0)
+                GlobalLogger.Instance.Error($"GetAvailablePageReaders: err code = {errorCode}");
             return readers;
         }
 
@@ -368,12 +368,12 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
             ECalibration calibration = ECalibration.CALIBRATION_NONE;
             if (_cfgutils.EnableIdValidation)
             {
-                var val = ValidationContainer.Instance.CurrentEngine;
-                if (val == ValidationEngine.SEX)
+                var engine = ValidationContainer.Instance.CurrentEngine;
+                if (engine == ValidationEngine.SEX)
                 {
                     calibration = ECalibration.CALIBRATION_SOLVARIO_ID_CHECKED;
                 }
-                else if (val == ValidationEngine.APD_ID)
+                else if (engine == ValidationEngine.APD_ID)
                 {
                     calibration = ECalibration.CALIBRATION_ONLY_WITH_SHARP;
                 }
