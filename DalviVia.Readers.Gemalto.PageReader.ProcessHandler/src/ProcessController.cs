@@ -58,8 +58,7 @@ namespace DalviVia.Readers.Gemalto.PageReader.ProcessHandler
         internal bool Init()
         {
             // Returns false when the factory gives no process; the out flag is not used.
-            Process process = ProcessFactory.StartProcess(procName, out bool win);
-            proc = process;
+            proc = ProcessFactory.StartProcess(procName, out bool win);
             if (proc == null)
                 return false;
             // Process.Exited is raised only when EnableRaisingEvents is true on the process the

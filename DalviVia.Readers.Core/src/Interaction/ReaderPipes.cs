@@ -109,7 +109,6 @@ namespace DalviVia.Readers.Core.Interaction {
         /// </summary>
         void Listening() {
             try {
-                byte[] dataSizeBytes = new byte[4];
                 while (true) {
                     if (!_pipe.CanRead) return;
                     string message;

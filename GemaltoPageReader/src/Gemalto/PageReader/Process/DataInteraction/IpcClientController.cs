@@ -55,7 +55,7 @@ namespace DalviVia.Readers.Gemalto.PageReader.Process.DataInteraction
             int TaskWaitingTime = 1000;
             if(taskSender   != null)
             {
-                bool waitingCompleted = taskSender.Wait(TaskWaitingTime);
+                taskSender.Wait(TaskWaitingTime);
             }
 
             taskReceiver?.Wait(TaskWaitingTime);
