@@ -341,8 +341,7 @@ namespace DalviVia.EseekM500
 
         private void EvCardJam()
         {
-            var msg = "M500 Card Jam";
-            GlobalLogger.Instance.Info(msg);
+            GlobalLogger.Instance.Info("M500 Card Jam");
         }
 
         private void EvCancel()
@@ -351,14 +350,12 @@ namespace DalviVia.EseekM500
 
         private void EvDoorOpen()
         {
-            var msg = "M500 Door Open";
-            GlobalLogger.Instance.Info(msg);
+            GlobalLogger.Instance.Info("M500 Door Open");
         }
 
         private void EvDoorClose()
         {
-            var msg = "M500 Door Close";
-            GlobalLogger.Instance.Info(msg);
+            GlobalLogger.Instance.Info("M500 Door Close");
         }
 
         private void EvFwVerError()
@@ -380,8 +377,7 @@ namespace DalviVia.EseekM500
 
         private void EvFwForceUpg()
         {
-            var msg = "Upgrading M500 firmware...";
-            GlobalLogger.Instance.Error(msg);
+            GlobalLogger.Instance.Error("Upgrading M500 firmware...");
         }
 
         private void EvBcVerError()
@@ -393,14 +389,12 @@ namespace DalviVia.EseekM500
 
         private void EvSerialNum()
         {
-            var msg = "Invalid Serial Number";
-            GlobalLogger.Instance.Error(msg);
+            GlobalLogger.Instance.Error("Invalid Serial Number");
         }
 
         private void EvAfeReg()
         {
-            var msg = "Invalid AFE register settings";
-            GlobalLogger.Instance.Error(msg);
+            GlobalLogger.Instance.Error("Invalid AFE register settings");
         }
 
         private void HandleBarcode()
