@@ -468,10 +468,10 @@ namespace DalviVia.EseekM500
         {
             // -1 marks an empty or missing value, so it can be told apart from a real length in
             // the log.
-            var v1 = string.IsNullOrEmpty(barcode1d) ? -1 : barcode1d.Length;
-            var v2 = string.IsNullOrEmpty(barcode2d) ? -1 : barcode2d.Length;
-            var v3 = string.IsNullOrEmpty(magnetic) ? -1 : magnetic.Length;
-            var msg = string.Format("{0}:Result: 1D = {1}; 2D = {2}; Magnetic = {3}", name, v1, v2, v3);
+            var barcode1dLength = string.IsNullOrEmpty(barcode1d) ? -1 : barcode1d.Length;
+            var barcode2dLength = string.IsNullOrEmpty(barcode2d) ? -1 : barcode2d.Length;
+            var magneticLength = string.IsNullOrEmpty(magnetic) ? -1 : magnetic.Length;
+            var msg = string.Format("{0}:Result: 1D = {1}; 2D = {2}; Magnetic = {3}", name, barcode1dLength, barcode2dLength, magneticLength);
             GlobalLogger.Instance.Info(msg);
         }
 
