@@ -53,11 +53,11 @@ namespace DalviVia.RegulaModule
             NotificationManager.Instance.NotifyInfo("WF has processed the document.", "The Document Is Ready");
 
             Card card = Card.NewNullSafeCard();
-            Card tempCard = Card.NewNullSafeCard();
+            Card blankCard = Card.NewNullSafeCard();
             FillCard(card);
 
-            // tempCard stays untouched and serves as the empty baseline for the comparison.
-            if (Card.IsEqual(card, tempCard) || NoNames(card))
+            // blankCard stays untouched and serves as the empty baseline for the comparison.
+            if (Card.IsEqual(card, blankCard) || NoNames(card))
                 throw new OcrException();
             SetFileNames(card);
             return card;
@@ -79,7 +79,7 @@ namespace DalviVia.RegulaModule
             string fathersName = string.Empty;
             string mothersName = string.Empty;
             string mrzLine3 = string.Empty;
-            string t;
+            string givenNames;
 
             var nodes = GetNodes();
 
@@ -105,10 +105,10 @@ namespace DalviVia.RegulaModule
                     case eVisualFieldType.FT_GIVENNAMES:
                         // Given names are split on single spaces: "ANNA MARIA LUISA" gives first
                         // name "ANNA" and middle name "MARIA LUISA".
-                        t = GetValue(node);
-                        if (string.IsNullOrEmpty(t))
+                        givenNames = GetValue(node);
+                        if (string.IsNullOrEmpty(givenNames))
                             continue;
-                        var nameParts = t.Split(' ');
+                        var nameParts = givenNames.Split(' ');
                         if (nameParts.Length > 0)
                             card.FirstName = nameParts[0];
                         if (nameParts.Length > 1)
@@ -364,15 +364,15 @@ namespace DalviVia.RegulaModule
         /// </summary>
         private string GetValue(XmlElement node)
         {
-            string a = string.Empty;
-            a = node.GetElementsByTagName("Field_Visual").Item(0)?.InnerText;
-            if (string.IsNullOrEmpty(a))
+            string text = string.Empty;
+            text = node.GetElementsByTagName("Field_Visual").Item(0)?.InnerText;
+            if (string.IsNullOrEmpty(text))
             {
-                a = node.GetElementsByTagName("Field_MRZ").Item(0)?.InnerText;
+                text = node.GetElementsByTagName("Field_MRZ").Item(0)?.InnerText;
             }
-            if (!string.IsNullOrEmpty(a))
-                a = a.Replace('^', ' ');
-            return a;
+            if (!string.IsNullOrEmpty(text))
+                text = text.Replace('^', ' ');
+            return text;
         }
 
         /// <summary>
