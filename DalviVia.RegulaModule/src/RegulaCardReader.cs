@@ -360,12 +360,12 @@ namespace DalviVia.RegulaModule
         private void Validate(XmlElement item, string param)
         {
             string result;
-            XmlElement photoArea = (XmlElement)item.GetElementsByTagName(param).Item(0);
-            if (photoArea != null)
+            XmlElement checkElement = (XmlElement)item.GetElementsByTagName(param).Item(0);
+            if (checkElement != null)
             {
                 // Throws if the check element has no Result child.
-                result = photoArea.GetElementsByTagName("Result").Item(0).InnerText;
-                if (photoArea.GetElementsByTagName("OneElement").Count > 0)
+                result = checkElement.GetElementsByTagName("Result").Item(0).InnerText;
+                if (checkElement.GetElementsByTagName("OneElement").Count > 0)
                 {
                     if (result == "1")
                     {
@@ -391,20 +391,20 @@ namespace DalviVia.RegulaModule
                 { (int)eRPRM_ResultType.RPRM_ResultType_MrzOcr_Result, null }
             };
 
-            bool result = false;
+            bool isMrzResult = false;
             bool isOcrResult = false;
             if (m_RegulaReader.GetMRZLines() is DBNull)
             {
-                result = false;
+                isMrzResult = false;
                 isOcrResult = total > 0;
             }
             else
             {
-                result = true;
+                isMrzResult = true;
                 isOcrResult = total > 1;
             }
 
-            if (!result && !isOcrResult)
+            if (!isMrzResult && !isOcrResult)
                 return;
 
             // The same dictionary key is overwritten each time, so the last document holding
@@ -415,10 +415,10 @@ namespace DalviVia.RegulaModule
                 document.LoadXml((string)m_RegulaReader.CheckReaderResultXML((int)eRPRM_ResultType.RPRM_ResultType_MrzOcr_Result, i, 0));
 
                 XmlNodeList nodes = document.GetElementsByTagName("Document_Field_Analysis_Info");
-                if (nodes.Count == 0 || !(result || isOcrResult))
+                if (nodes.Count == 0 || !(isMrzResult || isOcrResult))
                     continue;
                 data[(int)eRPRM_ResultType.RPRM_ResultType_MrzOcr_Result] = document;
-                _currenScan.IsMrzResult = result;
+                _currenScan.IsMrzResult = isMrzResult;
                 _currenScan.IsOcrResult = isOcrResult;
                 _currenScan.PageReaderResult = new RegulaCardReaderResult(data);
             }
