@@ -417,13 +417,13 @@ namespace DalviVia.PageReader
                 if (validator != null)
                 {
                     validator.WaitForInit();
-                    var is3ofDropResult = validator
+                    var ocrResult = validator
                         .GetOcrResultAsync()
                         .GetAwaiter()
                         .GetResult();
-                    if (is3ofDropResult != null)
+                    if (ocrResult != null)
                     {
-                        FireLoaded(is3ofDropResult);
+                        FireLoaded(ocrResult);
                         return true;
                     }
                 }
