@@ -65,9 +65,9 @@ namespace DalviVia.PageReader
         /// </summary>
         protected override void RegisterSettings()
         {
-            AddSetting("ScanMode", typeof(Int32), STR_PageReader, (Int32)1);
+            AddSetting("ScanMode", typeof(Int32), STR_PageReader, 1);
             AddSetting("NamePageReader", typeof(string), STR_PageReader, string.Empty);
-            AddSetting("TypeOfReader", typeof(Int32), STR_PageReader, (Int32)0);
+            AddSetting("TypeOfReader", typeof(Int32), STR_PageReader, 0);
             AddSetting("waitAddImage", typeof(bool), STR_PageReader, false);                  
             AddSetting("AutoSaveImg", typeof(bool), STR_PageReader, true);
             AddSetting("IrImage", typeof (bool), STR_PageReader, true);
@@ -77,7 +77,7 @@ namespace DalviVia.PageReader
             // so the two must change together.
             AddSetting("RememberChooseSaveImafe", typeof (bool), STR_PageReader, false);
             AddSetting("ShowSaveImageDialog", typeof (bool), STR_PageReader, true);
-            AddSetting("ImageDialogType", typeof (Int32), STR_PageReader, (Int32)0);
+            AddSetting("ImageDialogType", typeof (Int32), STR_PageReader, 0);
             AddSetting("AutoCaptureSingleImageForPassports", typeof(bool), STR_PageReader, false);
             AddSetting("NotPromptForMRZPassportImageScan", typeof(bool), STR_PageReader, false);
             AddSetting("IsNewSettings", typeof(bool), STR_PageReader, false);

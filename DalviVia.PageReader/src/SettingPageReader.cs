@@ -47,7 +47,7 @@ namespace DalviVia.PageReader
             this.InitializeComponent();
             // This is added before ReadersInitialise appends the scanner names, so this entry is
             // always first in the list.
-            this.comboScanners.Items.Add((object)"None");
+            this.comboScanners.Items.Add("None");
             this.FillradioSave((SaveScan)_cfg.ScanMode);
             this.checkBoxNationalSymbols.Checked = SettingPageReader._cfg.EnableNationalSymbols;
             this.AutoSaveImg.Checked = SettingPageReader._cfg.AutoSaveImg;
@@ -68,10 +68,10 @@ namespace DalviVia.PageReader
         /// </summary>
         public void ReadersInitialise(List<string> pageReaders)
         {
-            this.comboScanners.Items.AddRange((object[])pageReaders.ToArray());
+            this.comboScanners.Items.AddRange(pageReaders.ToArray());
             // The combo is a drop-down list, so a name that is not in it cannot be selected. If
             // the stored name is missing, the selection is left unset.
-            if (!this.comboScanners.Items.Contains((object)SettingPageReader._cfg.NamePageReader))
+            if (!this.comboScanners.Items.Contains(SettingPageReader._cfg.NamePageReader))
                 return;
             this.comboScanners.Text = SettingPageReader._cfg.NamePageReader;
         }
