@@ -93,19 +93,18 @@ namespace DalviVia.PageReader
         }
 
         /// <summary>
-        /// The result is stored as ScanMode, and the constructor casts it back to SaveScan, so
-        /// these numbers must match that enum. Image Only, or no checked button, falls through to
-        /// 3.
+        /// The result is stored as ScanMode, and the constructor casts it back to SaveScan. Image
+        /// Only, or no checked button, falls through to SaveScan.Image (3).
         /// </summary>
         private int GetSelectRadio()
         {
             if (this.ScanPDF417.Checked)
-                return 0;
+                return (int)SaveScan.PDF417;
             if (this.ScanMRZandPDF417.Checked)
-                return 1;
+                return (int)SaveScan.MRZandPDF417;
             if (this.ScanMRZ.Checked)
-                return 2;
-            return this.ScanPDF417andMRZ.Checked ? 4 : 3;
+                return (int)SaveScan.MRZ;
+            return this.ScanPDF417andMRZ.Checked ? (int)SaveScan.PDF417AndMRZ : (int)SaveScan.Image;
         }
 
         /// <summary>
@@ -115,8 +114,8 @@ namespace DalviVia.PageReader
         private int GetSelectedScanImageDialogType()
         {
             if (this.radioAutoDialog.Checked)
-                return 1;
-            return this.radioManualDialog.Checked ? 2 : 0;
+                return (int)ScanImageDialogType.Auto;
+            return this.radioManualDialog.Checked ? (int)ScanImageDialogType.Manual : (int)ScanImageDialogType.None;
         }
 
         /// <summary>
