@@ -87,7 +87,7 @@ namespace DalviVia.PageReader
             SetForegroundWindow(HWNDcurrentActiveWindow);
             // HWND_TOP with SWP_NOSIZE | SWP_NOMOVE raises the saved window without moving or
             // resizing it. It does not make that window topmost.
-            SetWindowPos(HWNDcurrentActiveWindow, (System.IntPtr)(0), 0, 0, 0, 0, 3);
+            SetWindowPos(HWNDcurrentActiveWindow, IntPtr.Zero, 0, 0, 0, 0, 3);
         }
 
         #region designer

@@ -32,7 +32,7 @@ namespace DalviVia.Readers.Gemalto.SwipeReader
 
             // The error handler is registered before logging and swipe start-up so that failures
             // during initialisation also reach ProcessError.
-            Reader.SetErrorHandler(new ErrorDelegate(this.ProcessError), new IntPtr(0));
+            Reader.SetErrorHandler(new ErrorDelegate(this.ProcessError), IntPtr.Zero);
             returnCode = Reader.InitialiseLogging(false, 3, -1, "SwipeReader.Net.log");
             SwipeSettings _swipeset = new SwipeSettings();
             // Each step runs only if the previous one returned NoError, so the first failure
