@@ -39,10 +39,9 @@ namespace DalviVia.PageReader
         {
             // CommonApplicationData is machine-wide rather than per user, so a value saved by one
             // user applies to all of them.
-            string settingsDir = (Path.Combine(Environment.GetFolderPath(
+            return Path.Combine(Environment.GetFolderPath(
                                    Environment.SpecialFolder.CommonApplicationData),
-                                 @"Nautilus\WizzForms\Settings"));
-            return settingsDir;
+                                 @"Nautilus\WizzForms\Settings");
         }
 
         protected override string GetFileNamePrefix()
