@@ -20,10 +20,9 @@ namespace DalviVia.Readers.Gemalto.Utils.Mrz
             else
                 return string.Empty;
             var personalNumber = rawPersonalNumber.Substring(length, Math.Min(14, rawPersonalNumber.Length - length));
-            var tmpLength = personalNumber.Length;
-            var toRemove = tmpLength;
+            var toRemove = personalNumber.Length;
             // Stops at the first '<' filler; with none, all characters read are kept.
-            for (var i = 0; i < tmpLength; i++)
+            for (var i = 0; i < personalNumber.Length; i++)
             {
                 if (personalNumber[i] == '<')
                 {
