@@ -13,12 +13,10 @@ namespace SELVARIA.EseekUtils
 {
     class EseekSeeker
     {
-        public static bool IsSearchCompleted { get; private set; } = false;
+        public static bool IsSearchStarted { get; private set; } = false;
         public List<string> LookForNewEssek()
         {
-            // Set at the start, so it reports that a search was started rather than that it
-            // finished.
-            IsSearchCompleted = true;
+            IsSearchStarted = true;
             var portNames = SerialPort.GetPortNames().ToList();
             // The configured reader and barcode ports are excluded so probing never disturbs
             // devices already in use.

@@ -136,9 +136,8 @@ namespace SELVARIA.UICommands
                 return;
             }
 
-            // The search runs only until EseekSeeker reports it complete; after that the cached
-            // list is used.
-            if (!EseekSeeker.IsSearchCompleted)
+            // The search runs only once; after that the cached list is used.
+            if (!EseekSeeker.IsSearchStarted)
                 EseekCOMport = eseekSeeker.LookForNewEssek();
 
             if (EseekCOMport == null)
