@@ -23,9 +23,9 @@ namespace SELVARIA.MainWorkItemBase.ComPort
             var magReaderIsntInDb = portName == string.Empty;
             var searchedReaderIsBarcodeScanner = displayName == UICommands_Resources._2D_Barcode_Scanner;
             var magHasSameDeviceAnBarcodeScanner = cfg.BarcodeDevice == cfg.ReadingDevice;
-            var someGluesAreNotConfigured = cfg.BarcodeDevice == string.Empty || cfg.ReadingDevice == string.Empty;
+            var someDevicesAreNotConfigured = cfg.BarcodeDevice == string.Empty || cfg.ReadingDevice == string.Empty;
 
-            return !(magReaderIsntInDb && searchedReaderIsBarcodeScanner && magHasSameDeviceAnBarcodeScanner) || someGluesAreNotConfigured;
+            return !(magReaderIsntInDb && searchedReaderIsBarcodeScanner && magHasSameDeviceAnBarcodeScanner) || someDevicesAreNotConfigured;
         }
 
         static MainWorkItemBaseSettings cfg = MainWorkItemBaseSettings
