@@ -75,7 +75,7 @@ namespace WizzForms
 				{
 					if (card.Age != null)
 					{
-						if (card.Age < _cfg2.ThresholdAge)
+						if (card.Age < _mainCfg.ThresholdAge)
 						{
 							DalviVia.WF.Logging.GlobalLogger.Instance.Info("WorkItem.CheckAge() - Need Show Message");
 							return false;
@@ -88,6 +88,6 @@ namespace WizzForms
 			/// Modal; blocks until the dialog closes.
 			/// </summary>
 			public static void ShowAgeViolation() { using (var caution = new WizzForms.Controls.InformationForm { Message = Properties.Resources.UnderAgeMessage }) caution.ShowDialog(); }
-			private static readonly MainWorkItemBaseSettings _cfg2 = MainWorkItemBaseSettings.Default;
+			private static readonly MainWorkItemBaseSettings _mainCfg = MainWorkItemBaseSettings.Default;
 		}
 }

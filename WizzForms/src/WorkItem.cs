@@ -103,7 +103,7 @@ namespace WizzForms
                 }
 
                 
-                if (_cfg2.RawLog)
+                if (_mainCfg.RawLog)
                 {
                     GlobalLogger.Instance.Info("WorkItem.OnDataLoaded() - string - raw log saving");
                     try
@@ -274,7 +274,7 @@ namespace WizzForms
                     NotificationManager.Instance.NotifyError("Waiting for key press (" + HotkeyMessageFilter.HotkeyString + ")");
                     return;
                 }
-                if (_cfg2.RawLog)
+                if (_mainCfg.RawLog)
                 {
                     try
                     {

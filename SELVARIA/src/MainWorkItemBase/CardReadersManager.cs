@@ -17,7 +17,7 @@ namespace SELVARIA.MainWorkItemBase {
     /// has no live reader.
     /// </summary>
     public class CardReadersManager : IDisposable {
-        static readonly MainWorkItemBaseSettings _cfg2 = MainWorkItemBaseSettings.Default;
+        static readonly MainWorkItemBaseSettings _mainCfg = MainWorkItemBaseSettings.Default;
         #region Public properties and fields
         public string pathEseekM280_1 { get; set; } = String.Empty;
         public string pathEseekM280_2 { get; set; } = String.Empty;
@@ -84,7 +84,7 @@ namespace SELVARIA.MainWorkItemBase {
                 }
                 try {
                     var lst = ReaderInfo.GetConnectedReaders();
-                    if (_cfg2.CustomizationMode == ECustomization.DemoReader) {
+                    if (_mainCfg.CustomizationMode == ECustomization.DemoReader) {
                         lst.Add(eReader.DemoReader);
                     }
 
@@ -259,7 +259,7 @@ namespace SELVARIA.MainWorkItemBase {
                     _pageSerial.Add(strS, key);
                 }
             }
-            if (_cfg2.CustomizationMode == ECustomization.DemoReader) {
+            if (_mainCfg.CustomizationMode == ECustomization.DemoReader) {
                 _pageSerial.Add("Demo", eReader.MagneticStripeReader);
             }
         }

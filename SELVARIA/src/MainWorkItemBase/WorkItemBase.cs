@@ -16,12 +16,12 @@ namespace SELVARIA.MainWorkItemBase
         [ServiceDependency(Required = true)]
         public ICardIssuingService Parser { get; set; }
 
-        protected MainWorkItemBaseSettings _cfg2 = MainWorkItemBaseSettings.Default;
+        protected MainWorkItemBaseSettings _mainCfg = MainWorkItemBaseSettings.Default;
 
         /// <summary>
         /// DelayReady is read as seconds; the timer needs milliseconds, so 3 becomes 3000.
         /// </summary>
-        public int Delay => (_cfg2.DelayReady * 1000);
+        public int Delay => (_mainCfg.DelayReady * 1000);
 
         private System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Enabled = false };
 
@@ -29,7 +29,7 @@ namespace SELVARIA.MainWorkItemBase
         {
             // Runs before any work item logic reads the settings, so the customization GUID is
             // known from construction on.
-            _cfg2.CustomizationMode = GetCustomizationGuid();
+            _mainCfg.CustomizationMode = GetCustomizationGuid();
             // One-shot refresh: the handler stops the timer first, so each RestartTimer call
             // yields exactly one refresh pass of both readers.
             _timer.Tick += (sender, e) =>
