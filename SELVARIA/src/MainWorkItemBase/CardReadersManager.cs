@@ -253,10 +253,10 @@ namespace SELVARIA.MainWorkItemBase {
             foreach (var serial in ReaderUtils.GetAvailablePageReaders()) {
                 _pageSerial.Add(serial, eReader.MagneticStripeReader);
             }
-            foreach (var rr in CardReaderFactory.AvailableRegulaOrESeekM500readersReaders) {
-                var key = rr.Key;
-                foreach (var strS in rr.Value) {
-                    _pageSerial.Add(strS, key);
+            foreach (var entry in CardReaderFactory.AvailableRegulaOrESeekM500readersReaders) {
+                var key = entry.Key;
+                foreach (var serial in entry.Value) {
+                    _pageSerial.Add(serial, key);
                 }
             }
             if (_mainCfg.CustomizationMode == ECustomization.DemoReader) {
