@@ -72,13 +72,13 @@ namespace WizzForms.ContextMenu.LogExport
         /// </summary>
         private void CheckFileFormat()
         {
-            var test = ExternalConfig.LogExportFileFormat == 0 ||
+            var isDelimited = ExternalConfig.LogExportFileFormat == 0 ||
                 ExternalConfig.LogExportFileFormat == 2;
 
-            _includeColumnHeaders.Enabled = test;
+            _includeColumnHeaders.Enabled = isDelimited;
             // A custom template fixes its own layout, so the delimiter stays disabled even for
             // formats 0 and 2.
-            _selectColumnDelimeter.Enabled =test && !ExternalConfig.EnableCustomCsvFile;                      
+            _selectColumnDelimeter.Enabled =isDelimited && !ExternalConfig.EnableCustomCsvFile;                      
         }
 
         /// <summary>
@@ -114,13 +114,13 @@ namespace WizzForms.ContextMenu.LogExport
             this._createSingleFileForEachScanCommand.Enabled = Checked;
             _selectFileFormat.Enabled = Checked;
 
-            var isXmlCsv = ExternalConfig.LogExportFileFormat == 0 ||
+            var isDelimited = ExternalConfig.LogExportFileFormat == 0 ||
                 ExternalConfig.LogExportFileFormat == 2;
 
             // Both items require export on and format 0 or 2; for example format 1 disables them
             // even when export is checked.
-            _includeColumnHeaders.Enabled = Checked && isXmlCsv;
-            _selectColumnDelimeter.Enabled = Checked && !ExternalConfig.EnableCustomCsvFile && isXmlCsv;
+            _includeColumnHeaders.Enabled = Checked && isDelimited;
+            _selectColumnDelimeter.Enabled = Checked && !ExternalConfig.EnableCustomCsvFile && isDelimited;
         }
     }
 }
