@@ -346,8 +346,8 @@ namespace WizzForms.Controls
 
         public string GetValidateName(string str)
         {
-            var invalid1 = new string[] { @"\", "|", "/", "*", "?", ":", "<", ">", "\"" };
-            foreach (string ch in invalid1)
+            var invalidChars = new string[] { @"\", "|", "/", "*", "?", ":", "<", ">", "\"" };
+            foreach (string ch in invalidChars)
                 str = str.Replace(ch, "");
 
             return str;
@@ -392,10 +392,10 @@ namespace WizzForms.Controls
             ft.isCreditCardInt = true;
             ft.NameConstruct();
             string timeFormated = dt.ToString("dd-MM-yyyy_HH-mm-ss");
-            string timeFormated2 = dt.ToString("MM-dd-yyyy_hhmmsstt");
+            string timeFormatedAmPm = dt.ToString("MM-dd-yyyy_hhmmsstt");
 
             string nameImageFile = String.Format(ft.GetFileName(), timeFormated)
-                .Replace("TimeAMPM", timeFormated2)
+                .Replace("TimeAMPM", timeFormatedAmPm)
                 .Replace("StartWithImageType", string.Empty)
                 .Replace("EndWithImageType", string.Empty);
 
