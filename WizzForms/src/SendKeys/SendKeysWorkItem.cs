@@ -12,7 +12,6 @@ using DalviVia.Utils;
 using DalviVia.UI.Utils;
 using System.Runtime.InteropServices;
 using DalviVia.TechTrex;
-using ImageProcessing = DalviVia.UI.Utils.Forms;
 using System.Threading;
 using WizzForms.Commands;
 using System.ComponentModel;
