@@ -37,14 +37,7 @@ namespace SELVARIA.UICommands
                 ProgressService.SetProgress(OperationProgressInfo.CreateMarque("Saving..."));
 
 
-                EventTopic local = _wi.EventTopics["event://UpdateCard"];
-                object[] args =
-                    {
-                        this,
-                        EventArgs.Empty
-                    };
-
-                local.Fire(args[0], (EventArgs)args[1],
+                _wi.EventTopics["event://UpdateCard"].Fire(this, EventArgs.Empty,
                     _wi, PublicationScope.WorkItem);
                 ProgressService.SetProgress(new OperationProgressInfo("Saved", 0, 0));
             }

@@ -21,8 +21,6 @@ namespace WizzForms.Commands
 
         public override void Execute(object argument)
         {
-            var val = ExternalConfig.EnableSaveFace;
-
             ExternalConfig.EnableSaveFace = !ExternalConfig.EnableSaveFace;
 
             Checked = ExternalConfig.EnableSaveFace;

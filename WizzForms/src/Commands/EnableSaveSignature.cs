@@ -22,7 +22,6 @@ namespace WizzForms.Commands
 
         public override void Execute(object argument)
         {
-            var val = ExternalConfig.EnableSaveSignature;
             ExternalConfig.EnableSaveSignature = !ExternalConfig.EnableSaveSignature;
             // Checked is read back from configuration after the flip so both agree.
             Checked = ExternalConfig.EnableSaveSignature;

@@ -111,8 +111,7 @@ namespace WizzForms.SendKeys
         {
             // The getter delegate is shared, not copied, so a clone yields the same value as the
             // static instance it came from.
-            Keystroke cloned = new BuiltInFieldKeystroke(_code, _fieldGetter) { ExpressionInfo = ExpressionInfo, Parameter = Parameter };
-            return cloned;
+            return new BuiltInFieldKeystroke(_code, _fieldGetter) { ExpressionInfo = ExpressionInfo, Parameter = Parameter };
         }
 
         /// <summary>

@@ -152,8 +152,7 @@ namespace WizzForms.SendKeys
         {
             // Display text is carried over with the code so that clones print the same label in
             // ToString.
-            Keystroke cloned = new CardFieldKeystroke(_code, DisplayText) { ExpressionInfo = ExpressionInfo };
-            return cloned;
+            return new CardFieldKeystroke(_code, DisplayText) { ExpressionInfo = ExpressionInfo };
         }
 
         /// <summary>

@@ -350,9 +350,8 @@ namespace WizzForms.SendKeys
             }
         }
 
-        private void CreateNewKeystrokeFile(string FileName, IKeystrokeRepository LocalRepository)
+        private void CreateNewKeystrokeFile(string filename, IKeystrokeRepository LocalRepository)
         {
-            var filename = FileName;
             // A new profile starts with an empty keystroke list and the current caption. The
             // caption is then cleared for the next profile.
             LocalRepository.CreateOrUpdate(filename, new KeystrokeInfoList(), WindowCaption);

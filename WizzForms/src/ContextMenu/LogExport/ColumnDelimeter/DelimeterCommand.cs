@@ -42,8 +42,6 @@ namespace WizzForms.ContextMenu.LogExport.ColumnDelimeter
             EmptyCheks();
             Checked = !Checked;
 
-            var checkvalue = _dtcfg.CsvColumnDelimeneter;
-
            // Persists this delimiter regardless of the toggled Checked state.
            _dtcfg.CsvColumnDelimeneter = (int)type;
             _dtcfg.Save();
