@@ -176,7 +176,7 @@ namespace WizzForms
                 // when that window is opened, so it must be set whenever isActive is true.
                 if (CardSubmitController.isActive)
                 {
-                    LoadedToCreditCardInt(((EseekCardReaderResult)data));
+                    LoadedToCreditCardInt(data);
                 }
                 else
                 {

@@ -79,7 +79,7 @@ namespace SELVARIA.MainWorkItemBase
         [EventSubscription("event://DataLoaded", Thread = ThreadOption.Publisher)]
         public virtual void OnDataLoaded(object sender, DataEventArgs<string> e)
         {
-            OnDataLoaded((object)e.Data);
+            OnDataLoaded(e.Data);
         }
 
         [EventSubscription("event://Device/Initialize")]

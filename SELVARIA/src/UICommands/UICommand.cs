@@ -94,7 +94,7 @@ namespace SELVARIA.UICommands
             {
                 // Compared by reference, so assigning an equal but distinct image still raises
                 // Changed.
-                if ((object)_icon != (object)value)
+                if (_icon != value)
                 {
                     _icon = value;
                     OnChange();

@@ -32,7 +32,7 @@ namespace WizzForms.AppSettings
         {
             using (var reader = new StringReader(text))
             {
-                return (HotkeyList)Serializer.Deserialize(reader);
+                return Serializer.Deserialize(reader);
             }
         }
     }

@@ -615,13 +615,13 @@ namespace WizzForms.Controls
             Point grayBarLocation = View.CreditCardImage.PointToClient(View.GrayBarPanel.Parent.PointToScreen(View.GrayBarPanel.Location));
 
             //PercentX = gray bar X pixel location relative to CC image picturebox
-            float percentX = (float)grayBarLocation.X / (float)creditCardImageSize.Width * 100.00f;
+            float percentX = (float)grayBarLocation.X / creditCardImageSize.Width * 100.00f;
             //PercentY = gray bar Y pixel location relative to CC image picturebox
-            float percentY = (float)grayBarLocation.Y / (float)creditCardImageSize.Height * 100.00f;
+            float percentY = (float)grayBarLocation.Y / creditCardImageSize.Height * 100.00f;
             //PercentW = gray bar width relative to CC image width
-            float percentW = (float)grayBarSize.Width / (float)creditCardImageSize.Width * 100.00f;
+            float percentW = (float)grayBarSize.Width / creditCardImageSize.Width * 100.00f;
             //PercentH = gray bar height relative to CC image width
-            float percentH = (float)grayBarSize.Height / (float)creditCardImageSize.Height * 100.00f;
+            float percentH = (float)grayBarSize.Height / creditCardImageSize.Height * 100.00f;
 
             return new RectangleF(percentX, percentY, percentW, percentH);
         }
