@@ -77,7 +77,7 @@ namespace WizzForms
         internal static void RegisterHotkeys()
         {
             Application.RegisterHotKeyButtonForScan();
-            if (DalviVia.PageReader.AssemblySettings.Default.ImageDialogType != 0)
+            if (DalviVia.PageReader.AssemblySettings.Default.ImageDialogType != (int)DalviVia.PageReader.ScanImageDialogType.None)
             {
                 Application.RegisterHotKeyButtonFor3mDialog();
             }

@@ -1254,7 +1254,7 @@ namespace WizzForms
                 {
                     // The old settings are captured before the dialog, which writes its changes
                     // straight into _pageCfg.
-                    var oldImageCompositionStatus = _pageCfg.ImageDialogType == 0;
+                    var oldImageCompositionStatus = _pageCfg.ImageDialogType == (int)ScanImageDialogType.None;
                     var oldNamePageReader = _pageCfg.NamePageReader;
 
                     var oldRegulaPageReader = _pageCfg.NamePageReader == RegulaCardReader.ReaderName;
@@ -1273,12 +1273,12 @@ namespace WizzForms
                         _pageCfg.UvImage
                         );
 
-                    var newImageCompositionStatus = _pageCfg.ImageDialogType == 0;
+                    var newImageCompositionStatus = _pageCfg.ImageDialogType == (int)ScanImageDialogType.None;
                     // The F9 hotkey is registered or removed only when the dialog type moves
                     // between zero and non-zero.
                     if (oldImageCompositionStatus != newImageCompositionStatus)
                     {
-                        if (_pageCfg.ImageDialogType != 0)
+                        if (_pageCfg.ImageDialogType != (int)ScanImageDialogType.None)
                         {
                             Application.RegisterHotKeyButtonFor3mDialog();
                             NotificationManager.Instance.NotifyInfo("Hot key F9 is now enabled!");
