@@ -16,8 +16,8 @@ namespace DalviVia.LogsCollector
 
             string base_dir = args[1];
             // Names cannot contain commas, and the pieces are not trimmed.
-            string[] are_gres = args[2].Split(',');
-            var rez = new Compressor().CreateSample(out_path, base_dir, are_gres);
+            string[] names = args[2].Split(',');
+            var rez = new Compressor().CreateSample(out_path, base_dir, names);
             return rez;
         }
     }
