@@ -17,8 +17,7 @@ namespace DalviVia.LogsCollector
             string base_dir = args[1];
             // Names cannot contain commas, and the pieces are not trimmed.
             string[] names = args[2].Split(',');
-            var rez = new Compressor().CreateSample(out_path, base_dir, names);
-            return rez;
+            return new Compressor().CreateSample(out_path, base_dir, names);
         }
     }
 }

@@ -69,8 +69,7 @@ namespace SolvaRio.Faces.Detection
             var intersection = Math.Max(0, xB - xA) * Math.Max(0, yB - yA);
 
             // Two zero-area boxes give 0/0, which is NaN.
-            var iou = intersection / (areaA + areaB - intersection);
-            return iou;
+            return intersection / (areaA + areaB - intersection);
         }
 
         public Bitmap Crop(Bitmap image)
@@ -81,8 +80,7 @@ namespace SolvaRio.Faces.Detection
             {
                 using var img = Helpers.RotateImage(image, 90 * Degree90RotationTimes);
                 var v = calcBoxYXSizeBitmap(img, out var w, out var h);
-                var t = Helpers.Crop(img, (int)v.X, (int)v.Y, (int)w, (int)h);
-                return t;
+                return Helpers.Crop(img, (int)v.X, (int)v.Y, (int)w, (int)h);
             }
             
             if (Is90AngleRight)
@@ -104,8 +102,7 @@ namespace SolvaRio.Faces.Detection
             else
             {
                 var v = calcBoxYXSizeBitmap(image, out var w, out var h);
-                var bitmap = Helpers.Crop(image, (int)v.X, (int)v.Y, (int)w, (int)h);
-                return bitmap;
+                return Helpers.Crop(image, (int)v.X, (int)v.Y, (int)w, (int)h);
             }
         }
 

@@ -28,8 +28,7 @@ namespace SolvaRio.Faces.Detection
                 // Left moves the start right and shrinks the width by the same amount, right
                 // widens it, top moves the start down without changing the height, and bottom adds
                 // height.
-                var t = Helpers.Crop(img, (int)v.X + left, (int)v.Y + top, (int)w - left + right, (int)h + bottom);
-                return t;
+                return Helpers.Crop(img, (int)v.X + left, (int)v.Y + top, (int)w - left + right, (int)h + bottom);
             }
 
             if (face.Is90AngleRight)
@@ -49,8 +48,7 @@ namespace SolvaRio.Faces.Detection
             else
             {
                 var v = calcBoxYXSizeBitmap(face, image, out var w, out var h);
-                var bitmap = Helpers.Crop(image, (int)v.X + left, (int)v.Y + top, (int)w - left + right, (int)h + bottom);
-                return bitmap;
+                return Helpers.Crop(image, (int)v.X + left, (int)v.Y + top, (int)w - left + right, (int)h + bottom);
             }
         }
 

@@ -27,8 +27,7 @@ namespace SolvaRio.ML.Validation.Photo
             // Center minus half height is the box top, e.g. center 60 and height 40 give 40.
             float dist = FaceInfo.Center.Y - FaceInfo.Rectangle.Height / 2;
             // Divided by image height, e.g. 40 / 200 gives 0.2.
-            float distPercent = dist / FaceInfo.OriginImageInfo.Height;
-            return distPercent;
+            return dist / FaceInfo.OriginImageInfo.Height;
         }
 
         private float GetLeftDistance()
@@ -37,8 +36,7 @@ namespace SolvaRio.ML.Validation.Photo
                 return 0;
 
             float dist = FaceInfo.Center.X - FaceInfo.Rectangle.Width / 2;
-            float distPercent = dist / FaceInfo.OriginImageInfo.Width;
-            return distPercent;
+            return dist / FaceInfo.OriginImageInfo.Width;
         }
 
         private float GetRightDistance()
@@ -49,8 +47,7 @@ namespace SolvaRio.ML.Validation.Photo
             // Width minus the box right edge, e.g. 300 - 150 - 50 gives 100, so 100 / 300 is about
             // 0.33.
             float dist = FaceInfo.OriginImageInfo.Width - FaceInfo.Center.X - FaceInfo.Rectangle.Width / 2;
-            float distPercent = dist / FaceInfo.OriginImageInfo.Width;
-            return distPercent;
+            return dist / FaceInfo.OriginImageInfo.Width;
         }
 
         private float GetBottomDistance()
@@ -60,8 +57,7 @@ namespace SolvaRio.ML.Validation.Photo
 
             // Height minus the box bottom edge, so it is measured from the lower border.
             float dist = FaceInfo.OriginImageInfo.Height - FaceInfo.Center.Y - FaceInfo.Rectangle.Height / 2;
-            float distPercent = dist / FaceInfo.OriginImageInfo.Height;
-            return distPercent;
+            return dist / FaceInfo.OriginImageInfo.Height;
         }
         
         /// <summary>
