@@ -114,8 +114,8 @@ namespace SolvaRio.Faces.Detection
             // stride, with height ignored.
             if (width != -1) // if width == -1, dynamic width and height
             {
-                float ratioW = (float)width / (float)originWidth;
-                float ratioH = (float)height / (float)originHeight;
+                float ratioW = (float)width / originWidth;
+                float ratioH = (float)height / originHeight;
                 // The smaller ratio is used so both sides fit. Example: 800x600 into 640x640 gives
                 // ratio 0.8, so 640x480.
                 var ratio = ratioH < ratioW ? ratioH : ratioW;

@@ -72,7 +72,7 @@ namespace SolvaRio.Faces.Detection
                 result.Buffer.Span[i] = tensor.Buffer.Span[c_vol];
             }
 
-            return (DenseTensor<T>)result.Reshape(reshape); ;
+            return (DenseTensor<T>)result.Reshape(reshape);
         }
 
         /// <summary>

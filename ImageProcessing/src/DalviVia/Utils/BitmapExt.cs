@@ -28,7 +28,7 @@ namespace DalviVia.Utils
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
                     if(width*height > 0)
-                        graphics.ScaleTransform((float)targetWidth / (float)width, (float)targetHeight / (float)height);
+                        graphics.ScaleTransform((float)targetWidth / width, (float)targetHeight / height);
                     // Both rectangles cover the full source in pixels. ScaleTransform maps them
                     // onto the target size, so 3000x1800 becomes 1500x900 at a 0.5 scale.
                     graphics.DrawImage(image, new Rectangle(0, 0, width, height),
@@ -52,7 +52,7 @@ namespace DalviVia.Utils
                 {
                     
                     if (width * height > 0)
-                        graphics.ScaleTransform((float)newWidth / (float)width, (float)newHeight / (float)height);
+                        graphics.ScaleTransform((float)newWidth / width, (float)newHeight / height);
                     graphics.DrawImage(image, new Rectangle(0, 0, width, height),
                         new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
                 }
@@ -161,7 +161,7 @@ namespace DalviVia.Utils
                 bitmap = new Bitmap(targetWidth, (int)targetHeight, image.PixelFormat);
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
-                    graphics.ScaleTransform(targetWidth / (float)width, targetHeight / (float)height);
+                    graphics.ScaleTransform(targetWidth / (float)width, targetHeight / height);
                     graphics.DrawImage(image, new Rectangle(0, 0, width, height),
                         new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
                 }

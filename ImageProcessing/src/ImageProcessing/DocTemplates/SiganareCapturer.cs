@@ -122,12 +122,12 @@ namespace ImageProcessing.DocTemplates
                 if (IsHorizontal)
                 {
                     w = 1500;
-                    h = (int)(((float)w / (float)tmp.Width) * tmp.Height);
+                    h = (int)(((float)w / tmp.Width) * tmp.Height);
                 }
                 else
                 {
                     h = 1500;
-                    w = (int)(((float)h / (float)tmp.Height) * tmp.Width);
+                    w = (int)(((float)h / tmp.Height) * tmp.Width);
                 }
                 this.Image = tmp.ChangeBitmapResolution(w, h);
             }
