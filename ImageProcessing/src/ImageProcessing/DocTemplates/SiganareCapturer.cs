@@ -60,7 +60,7 @@ namespace ImageProcessing.DocTemplates
 
         public void SelectTemplates()
         {
-            if (card == null) return; //ISSUE#89
+            if (card == null) return;
 
             string state = card.JurisdictionCodeAbbr;
             string docType = card.DocTypeCode;
