@@ -216,7 +216,7 @@ namespace DalviVia.PageReader
                     CannotRecognize = true;
                     if (waitAddImage)
                     {
-                        ScanImagesKeeper.Instance.Save(isMrz: IsMrzScanData, setFlag: waitAddImage, setMode: ReaderType.None, addToList: true);
+                        ScanImagesKeeper.Instance.Save(isMrz: IsMrzScanData, waitAddImage: waitAddImage, reader: ReaderType.None, needSave: true);
                         ScanImagesKeeper.Instance.Refresh();
                         waitAddImage = false;
                         return;
@@ -241,7 +241,7 @@ namespace DalviVia.PageReader
             }
 
             if (!_cfg.EnableSaveImagesFirst)
-                ScanImagesKeeper.Instance.Save(isMrz: IsMrzScanData, setFlag: waitAddImage, setMode: ReaderType.None, addToList: mode == SaveScan.ImagesOnly);
+                ScanImagesKeeper.Instance.Save(isMrz: IsMrzScanData, waitAddImage: waitAddImage, reader: ReaderType.None, needSave: mode == SaveScan.ImagesOnly);
 
             ScanImagesKeeper.Instance.Refresh();
 
@@ -507,7 +507,7 @@ namespace DalviVia.PageReader
                     return;
                 }
                 // If no side one is stored, the scan is saved as non-MRZ.
-                ScanImagesKeeper.Instance.Save(isMrz: scan1?.IsMrzResult ?? false, setFlag: waitAddImage, setMode: ReaderType.None, addToList: true);
+                ScanImagesKeeper.Instance.Save(isMrz: scan1?.IsMrzResult ?? false, waitAddImage: waitAddImage, reader: ReaderType.None, needSave: true);
             }
         }
 

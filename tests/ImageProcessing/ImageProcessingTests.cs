@@ -148,7 +148,7 @@ namespace WizzForms.Tests.ImageProcessing
             keeper.Add(ImagesType.Face, Jpeg(40));
             keeper.Add(ImagesType.Signature, Jpeg(50, 20));
             keeper.Add(ImagesType.Normal, Jpeg(60)); // front saving is off
-            keeper.Save(isMrz: false, setFlag: false, setMode: ReaderType.None, addToList: true);
+            keeper.Save(isMrz: false, waitAddImage: false, reader: ReaderType.None, needSave: true);
 
             keeper.Refresh();
             keeper.Add(ImagesType.Normal, Jpeg(48));

@@ -80,12 +80,11 @@ namespace DalviVia.ImageProcessing
             return Images.ContainsKey(key);
         }
         
-        public void Save(bool isMrz, bool setFlag, ReaderType setMode, bool addToList = false)
+        public void Save(bool isMrz, bool waitAddImage, ReaderType reader, bool needSave = false)
         {
-            bool isMRZ = isMrz, waitAddImage = setFlag, needSave = addToList; ReaderType reader1 = setMode; // DalviVia.PageReader's argument names
             // With no images, ScanTime and the paths are left untouched.
             if (Images.Count == 0) return;
-            Reader = reader1;
+            Reader = reader;
             if (needSave)
             {
                 ExternalConfig.ScanTime = DateTime.Now;
@@ -95,7 +94,7 @@ namespace DalviVia.ImageProcessing
             // Taken before filtering so the close-up can be added back after the settings or the
             // clear at 122 remove it. These are the bytes from before orientation correction.
             byte[] autoPass = null;
-            if (AutoImagePassport && isMRZ && Images.ContainsKey(ImagesType.Normal))
+            if (AutoImagePassport && isMrz && Images.ContainsKey(ImagesType.Normal))
                 autoPass = Images[ImagesType.Normal];
             
             if (ExternalConfig.EnableFrontSave)
@@ -145,7 +144,7 @@ namespace DalviVia.ImageProcessing
                 return;
             }
             
-            if (AutoImagePassport && isMRZ && !Images.ContainsKey(ImagesType.Normal) && autoPass != null)
+            if (AutoImagePassport && isMrz && !Images.ContainsKey(ImagesType.Normal) && autoPass != null)
                 Images.Add(ImagesType.Normal, autoPass);
             
             if (Images.Count == 0) return;
