@@ -27,9 +27,9 @@ namespace WizzForms.Tests.ImageProcessing
             using (Bitmap upright = Document(), turned = Document())
             {
                 turned.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                Assert.Equal(Orientation.PageUp, detector.RotateBitmap(upright));
+                Assert.Equal(Orientation.PageUp, detector.DetectOrientation(upright));
                 // ScanImagesKeeper turns a PageRight image by 270 degrees to set it upright.
-                Assert.Equal(Orientation.PageRight, detector.RotateBitmap(turned));
+                Assert.Equal(Orientation.PageRight, detector.DetectOrientation(turned));
             }
         }
 

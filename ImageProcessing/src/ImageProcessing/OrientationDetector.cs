@@ -9,7 +9,7 @@ namespace ImageProcessing
         /// <summary>
         /// Only reports the detected orientation. The bitmap itself is not rotated.
         /// </summary>
-        public Orientation RotateBitmap(Bitmap image)
+        public Orientation DetectOrientation(Bitmap image)
         {
             // tessdata is looked up under the current working directory, not the executable's
             // folder.

@@ -172,7 +172,7 @@ namespace DalviVia.ImageProcessing
                 using (var bmp = Images[ImagesType.Normal].ToBitmap())
                 {
                     var tesOrientDetector = new OrientationDetector();
-                    Orientation ori = tesOrientDetector.RotateBitmap(bmp);
+                    Orientation ori = tesOrientDetector.DetectOrientation(bmp);
                     Rotate(bmp, ori);
 
                     if (ori != Orientation.PageUp)
