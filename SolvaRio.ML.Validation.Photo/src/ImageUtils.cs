@@ -60,9 +60,9 @@ namespace SolvaRio.ML.Validation.Photo
                             stride = srcData.Stride;
                             // Stride may include row padding, so the buffer is Stride * Height,
                             // not Width * bytes per pixel.
-                            int size2 = srcData.Stride * srcData.Height;
-                            pixelsBuf = new byte[size2];
-                            Marshal.Copy(srcData.Scan0, pixelsBuf, 0, size2);
+                            int bufferSize = srcData.Stride * srcData.Height;
+                            pixelsBuf = new byte[bufferSize];
+                            Marshal.Copy(srcData.Scan0, pixelsBuf, 0, bufferSize);
                             // Unlocked after the copy; pixelsBuf holds its own copy of the data.
                             dst.UnlockBits(srcData);
                         }
@@ -127,10 +127,10 @@ namespace SolvaRio.ML.Validation.Photo
                     height = srcData.Height;
                     stride = srcData.Stride;
 
-                    int size2 = srcData.Stride * srcData.Height;
-                    pixelsBuf = new byte[size2];
+                    int bufferSize = srcData.Stride * srcData.Height;
+                    pixelsBuf = new byte[bufferSize];
 
-                    Marshal.Copy(srcData.Scan0, pixelsBuf, 0, size2);
+                    Marshal.Copy(srcData.Scan0, pixelsBuf, 0, bufferSize);
                     dst.UnlockBits(srcData);
                 }
 

@@ -122,14 +122,14 @@ namespace ImageProcessing
         {
             // GetProcessesByName takes the name without its extension, for example
             // "FaceDetector3".
-            String tmp = procName.Split('.')[0];
+            String processName = procName.Split('.')[0];
             // If another detector is already running, wait once for two seconds, then give up
             // without starting.
-            if(Process.GetProcessesByName(tmp).Length != 0)
+            if(Process.GetProcessesByName(processName).Length != 0)
             {
                 Thread.Sleep(2000);
 
-                if (Process.GetProcessesByName(tmp).Length != 0)
+                if (Process.GetProcessesByName(processName).Length != 0)
                 {
                     GlobalLogger.Instance.Warning("Face Detector is busy");
                     return;

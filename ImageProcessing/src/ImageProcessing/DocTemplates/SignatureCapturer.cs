@@ -115,21 +115,21 @@ namespace ImageProcessing.DocTemplates
         /// </summary>
         public void LoadImage(byte[] image)
         {
-            using (Bitmap tmp = image.ToBitmap())
+            using (Bitmap source = image.ToBitmap())
             {
-                IsHorizontal = tmp.Width > tmp.Height;
+                IsHorizontal = source.Width > source.Height;
                 int w; int h;
                 if (IsHorizontal)
                 {
                     w = 1500;
-                    h = (int)(((float)w / tmp.Width) * tmp.Height);
+                    h = (int)(((float)w / source.Width) * source.Height);
                 }
                 else
                 {
                     h = 1500;
-                    w = (int)(((float)h / tmp.Height) * tmp.Width);
+                    w = (int)(((float)h / source.Height) * source.Width);
                 }
-                this.Image = tmp.ChangeBitmapResolution(w, h);
+                this.Image = source.ChangeBitmapResolution(w, h);
             }
         }
 

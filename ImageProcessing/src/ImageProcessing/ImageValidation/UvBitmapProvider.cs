@@ -13,14 +13,14 @@ namespace ImageProcessing.ImageValidation
         /// </summary>
         public static Bitmap GetBitmap(Stream s, PixelFormat format)
         {
-            var b1 = new Bitmap(s);
-            if (b1.PixelFormat == format)
-                return b1;
-            var b2 = new Bitmap(b1.Width, b1.Height, format);
-            using (Graphics g = Graphics.FromImage(b2))
-                g.DrawImage(b1, new Rectangle(0, 0, b2.Width, b2.Height));
-            b1.Dispose();
-            return b2;
+            var decoded = new Bitmap(s);
+            if (decoded.PixelFormat == format)
+                return decoded;
+            var converted = new Bitmap(decoded.Width, decoded.Height, format);
+            using (Graphics g = Graphics.FromImage(converted))
+                g.DrawImage(decoded, new Rectangle(0, 0, converted.Width, converted.Height));
+            decoded.Dispose();
+            return converted;
         }
     }
 }
