@@ -111,10 +111,10 @@ namespace SolvaRio.Faces.Detection
         /// Box is in 0..1 fractions of the image; scaling by width and height gives pixels.
         /// Example: X 0.25 on a 400-wide image is pixel 100.
         /// </summary>
-        private Vector4 calcBoxYXSizeBitmap(Bitmap clone, out float w, out float h)
+        private Vector4 calcBoxYXSizeBitmap(Bitmap image, out float w, out float h)
         {
             var boxRectPixel = Box *
-                               new Vector4(clone.Width, clone.Height, clone.Width, clone.Height);
+                               new Vector4(image.Width, image.Height, image.Width, image.Height);
             w = boxRectPixel.Z - boxRectPixel.X;
             h = boxRectPixel.W - boxRectPixel.Y;
             return boxRectPixel;

@@ -91,10 +91,10 @@ namespace SolvaRio.Faces.Detection
         /// <summary>
         /// Same scaling as Face's private helper, kept here because that one is not reachable.
         /// </summary>
-        private static Vector4 calcBoxYXSizeBitmap(Face face, Bitmap clone, out float w, out float h)
+        private static Vector4 calcBoxYXSizeBitmap(Face face, Bitmap image, out float w, out float h)
         {
             var boxRectPixel = face.Box *
-                               new Vector4(clone.Width, clone.Height, clone.Width, clone.Height);
+                               new Vector4(image.Width, image.Height, image.Width, image.Height);
             w = boxRectPixel.Z - boxRectPixel.X;
             h = boxRectPixel.W - boxRectPixel.Y;
             return boxRectPixel;

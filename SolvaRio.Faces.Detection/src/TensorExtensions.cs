@@ -21,8 +21,8 @@ namespace SolvaRio.Faces.Detection
                 // A range whose start equals its end marks a dimension that is dropped from the
                 // output shape.
                 bool squeeze = range.Start.Equals(range.End);
-                int offset = tensor.Dimensions[i];
-                var (offset_start, length) = range.GetOffsetAndLength(offset);
+                int dimensionLength = tensor.Dimensions[i];
+                var (offset_start, length) = range.GetOffsetAndLength(dimensionLength);
                 slices.Add((offset_start, length, squeeze));
                 result_dims.Add(length);
             }
