@@ -92,7 +92,7 @@ namespace DalviVia.ImageProcessing
             }
 
             // Taken before filtering so the close-up can be added back after the settings or the
-            // clear at 122 remove it. These are the bytes from before orientation correction.
+            // clear below remove it. These are the bytes from before orientation correction.
             byte[] autoPass = null;
             if (AutoImagePassport && isMrz && Images.ContainsKey(ImagesType.Normal))
                 autoPass = Images[ImagesType.Normal];
@@ -127,7 +127,7 @@ namespace DalviVia.ImageProcessing
             }
    
             // Unless one of these flags is set, nothing is rotated, previewed or saved. The
-            // exception is the close-up, which may still be restored at 136.
+            // exception is the close-up, which may still be restored below.
             if (!(AutoSave | waitAddImage | needSave)) Images.Clear();
             CorrectOrientation();
             if (Images.Count > 0 && ShowSaveImageDlg)
