@@ -88,7 +88,7 @@ namespace FaceDetector
             if (Combined(img))
                 return true;
 
-            if (Combined2(img))
+            if (MeanCombined(img))
                 return true;
 
             if (BlurCombined(img))
@@ -347,7 +347,7 @@ namespace FaceDetector
         /// The mean filter sizes 4, 8 and 16 smooth progressively more. Each smoothed image is also
         /// tried with contrast and with gamma plus contrast.
         /// </summary>
-        private bool Combined2(Bitmap img)
+        private bool MeanCombined(Bitmap img)
         {
             using (var filtImg = DalviVia.ImageProcessing.Filters.FastMean(img, 4))
             {
