@@ -162,13 +162,14 @@ namespace WizzForms.Tests.Shell
         public void TheMenuCommandsToggleTheirSettingsAndExitEndsTheRootWorkItem()
         {
             string result = TestHost.InFreshDomain(ToggleEachCommandTwice);
-            Assert.Equal("RawLog True False|SaveUnrecognized True False|RunOnStartup True False|ComWriter True False|Exit True", result);
+            Assert.Equal("RawLog True False|WriteToLog True False|SaveUnrecognized True False|RunOnStartup True False|ComWriter True False|Exit True", result);
         }
 
         private static string ToggleEachCommandTwice()
         {
             var cfg = MainWorkItemBaseSettings.Default;
             cfg.RawLog = false;
+            cfg.WriteToLog = false;
             ExternalConfig.SaveUnrecognizedCard = false;
             cfg.RunOnStartup = false;
             ComWriterSettings.Default.IsComWriterEnabled = false;
@@ -177,6 +178,7 @@ namespace WizzForms.Tests.Shell
             var raw = Command<RawLogCommand>();
             typeof(RawLogCommand).GetField("_appPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(raw, TestHost.NewTempDirectory());
             results.Add("RawLog " + Twice(raw, () => cfg.RawLog));
+            results.Add("WriteToLog " + Twice(Command<SELVARIA.UICommands.WriteToLogCommand>(), () => cfg.WriteToLog));
             results.Add("SaveUnrecognized " + Twice(Command<SaveUnrecognizedCommand>(), () => ExternalConfig.SaveUnrecognizedCard));
             var startup = Command<RunOnStartupCommand>();
             startup.Execute(null);

@@ -15,13 +15,10 @@ namespace SELVARIA.UICommands
         }
 
         /// <summary>
-        /// Only turns logging on. When already checked it returns early, so it cannot be switched
-        /// off from this command.
+        /// Turns logging on or off and saves the setting.
         /// </summary>
         public override void Execute(object argument)
         {
-            if (Checked) return;
-
             Checked = !Checked;
             MainWorkItemBaseSettings.Default.WriteToLog = Checked;
             MainWorkItemBaseSettings.Default.Save(true);
