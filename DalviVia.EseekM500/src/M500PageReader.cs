@@ -408,6 +408,9 @@ namespace DalviVia.EseekM500
             {
                 barcode1d = barcode1d.Substring(1, barcode1d.Length - 1);
             }
+            // Orientation is read before the readiness check, so if this event completes the set,
+            // HandleResult stores the images swapped and rotated for this card.
+            GetBarcodeOrientation();
             // The barcode event sets the Barcode2D flag even when no 2D code was found, because
             // the flag records that the event arrived, not that a code was decoded.
             flagResult.Barcode2D = true;
@@ -415,10 +418,6 @@ namespace DalviVia.EseekM500
             {
                 HandleResult();
             }
-            // Orientation is read only after the readiness check, so if this event completes the
-            // set, HandleResult stores the images with the swap and rotate values of the previous
-            // call, or false after Refresh.
-            GetBarcodeOrientation();
         }
 
         private void GetBarcodeOrientation()
