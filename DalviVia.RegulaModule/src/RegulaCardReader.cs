@@ -455,10 +455,10 @@ namespace DalviVia.RegulaModule
         {
             if (_pageCfg.NormalImage)
             {
-                // The full-page infrared light index is used for the Front image, and
+                // The full white light index is used for the Front image, and
                 // TryOcrOnFrontImages appends Front images under the same index, so the two must
                 // stay paired.
-                var visualImg = m_RegulaReader.GetReaderFileImageByLightIndex((int)eRPRM_Lights.RPRM_Lights_IR_Full_Page);
+                var visualImg = m_RegulaReader.GetReaderFileImageByLightIndex((int)eRPRM_Lights.RPRM_Light_White_Full);
                 if (CheckImage(visualImg))
                 {
                     _currenScan.Images[ImagesType.Normal] = (Byte[])visualImg;
@@ -577,7 +577,7 @@ namespace DalviVia.RegulaModule
                 OcrModeFor3M = true;
                 NotificationManager.Instance.NotifyInfo("OCR module recieved data from FRONT side.", "Image Processing");
                 if (OcrImages.ContainsKey(ImagesType.Normal))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR_Full_Page, OcrImages[ImagesType.Normal]);
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Light_White_Full, OcrImages[ImagesType.Normal]);
                 if (OcrImages.ContainsKey(ImagesType.Ir))
                     AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR, OcrImages[ImagesType.Ir]);
                 if (OcrImages.ContainsKey(ImagesType.Uv))
@@ -599,7 +599,7 @@ namespace DalviVia.RegulaModule
                 OcrModeFor3M = true;
                 NotificationManager.Instance.NotifyInfo("OCR module recieved data from BACK side.", "Image Processing");
                 if (OcrImages.ContainsKey(ImagesType.NormalBack))
-                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR_Full_Page, OcrImages[ImagesType.NormalBack]);
+                    AppendImageToVirtualReader(eRPRM_Lights.RPRM_Light_White_Full, OcrImages[ImagesType.NormalBack]);
                 if (OcrImages.ContainsKey(ImagesType.IrBack))
                     AppendImageToVirtualReader(eRPRM_Lights.RPRM_Lights_IR, OcrImages[ImagesType.IrBack]);
                 if (OcrImages.ContainsKey(ImagesType.UvBack))

@@ -56,9 +56,8 @@ namespace READERDEMO
 		RPRM_Light_White_Bottom = RPRM_Light_Transmitted, // just alias
 		RPRM_Light_White_Special = 0x00400000,
 
-		// Names DalviVia.RegulaModule's RegulaCardReader uses for its three page images: the full-page infrared light
-		// (its Normal image), the front infrared light (Ir) and the ultraviolet light (Uv).
-		RPRM_Lights_IR_Full_Page = RPRM_Light_IR_Full,
+		// Names DalviVia.RegulaModule's RegulaCardReader uses for its infrared and ultraviolet page
+		// images: the front infrared light (Ir) and the ultraviolet light (Uv).
 		RPRM_Lights_IR = RPRM_Light_IR_Front,
 		RPRM_Lights_UV_Vector = RPRM_Light_UV
 	} ;

@@ -8,8 +8,8 @@
 //                       off, putting it back scans it again. Images appended to the reader
 //                       (AppendImage) are recognised as the document that holds the same image.
 //       <light>.<ext>   a page image under one light, named by an eRPRM_Lights member, e.g.
-//                       RPRM_Light_IR_Full.jpg, RPRM_Light_IR_Front.png, RPRM_Light_UV.jpg (DalviVia.RegulaModule's
-//                       names RPRM_Lights_IR_Full_Page, RPRM_Lights_IR, RPRM_Lights_UV_Vector too);
+//                       RPRM_Light_White_Full.jpg, RPRM_Light_IR_Front.png, RPRM_Light_UV.jpg (DalviVia.RegulaModule's
+//                       names RPRM_Lights_IR, RPRM_Lights_UV_Vector too);
 //                       .jpg .jpeg .png .bmp .tif, handed over as the file's bytes
 //       <result>.xml, <result>.<n>.xml   the results of one eRPRM_ResultType as the reader's XML,
 //                       in the order of n, e.g. RPRM_ResultType_OCRLexicalAnalyze.xml (015:
