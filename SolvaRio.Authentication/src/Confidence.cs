@@ -1,8 +1,11 @@
+using System;
+
 namespace SolvaRio.Authentication {
     /// <summary>
     /// Per-field confidences; -1 is the starting value for every field and marks one not yet
     /// scored.
     /// </summary>
+    [Serializable]
     public class Confidence {
         public int Document { get; set; } = -1;
         public int Abbr3Country { get; set; } = -1;

@@ -246,6 +246,8 @@ namespace WizzForms.Tests.Authentication
             var response = Response(new[] { uvFront, crossMatch }, new DocumentModel());
             response.ProcessedInfo.ProcessedImages[ImageType.UVFront] = Jpeg(60, 40);
             response.ProcessedInfo.FrontDetails = new ImageDetails { Orientation = (Orientation)2 };
+            // The result binary-serializes whole, its confidences included, as [Serializable] says.
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(Stream.Null, response.Result);
 
             var tests = await Within(new ValidationState(Task.FromResult(response)).GetTests());
 
